@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EditorBehaviour : MonoBehaviour
+{
+    public virtual void DisableInEditor()
+    {
+        DestroyImmediate(this);
+    }
+}

@@ -1,0 +1,16 @@
+namespace GoogleMobileAds.Api
+{
+    /// <summary>
+    /// Unity serializes enums by number, so append members rather than reorder.
+    /// </summary>
+    public enum AdPosition
+    {
+        Top,
+        Bottom,
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight,
+        Center
+    }
+}
