@@ -319,3 +319,105 @@ public class Pacifist : AchievementChallenge{
 	}
 
 }
+
+
+public class FearOfHeights : AchievementChallenge{
+
+	int jumps, maxJumps;
+
+	public FearOfHeights(string info, int[] value) : base(info, value){
+		this.maxJumps = value[1];
+	}
+
+	public override void Jump(){
+		// Every jump counts, the double one too; one more than allowed loses the run.
+		if(++jumps > maxJumps)
+			this.lost = true;
+	}
+
+	public override void PauseAction(){
+		ui.Communique(jumps + "/" + maxJumps);
+	}
+
+	public override string Header(){
+		return "Fear of heights";
+	}
+	public override string Body(){
+		return "No more than " + maxJumps + " jumps";
+	}
+
+}
+
+public class BloodyMoon : AchievementChallenge{
+
+	int killed, requiredKills;
+
+	public BloodyMoon(string info, int[] value) : base(info, value){
+		this.requiredKills = value[1];
+	}
+
+	public override void ObjectDestroyed(Interaction interaction){
+		if(interaction.enemy)
+			killed++;
+	}
+
+	public override void PauseAction(){
+		ui.Communique(killed + "/" + requiredKills);
+	}
+
+	public override int[] Win(){
+		if(killed < requiredKills)
+			return null;
+
+		return base.Win();
+	}
+
+	public override string Header(){
+		return "Bloody moon";
+	}
+	public override string Body(){
+		return "Defeat " + requiredKills + " enemies";
+	}
+
+}
+
+public class WhoTurnedOutTheLights : AchievementChallenge{
+
+	float time;
+	GameObject firefly;
+
+	public WhoTurnedOutTheLights(string info, int[] value, Initializer initializer) : base(info, value){
+		// The firefly shines for value[1] seconds; after that the run is lost.
+		this.time = value[1];
+		initializer.light.color = Color.black;
+
+		Transform model = initializer.player.animation.transform;
+		firefly = GameObject.Instantiate(initializer.firefly, model.position, Quaternion.identity);
+		firefly.GetComponent<Firefly>().Beginning(model.GetChild(0));
+	}
+
+	public override void Update(){
+
+		if(this.lost)
+			return;
+
+		this.time -= Time.deltaTime;
+
+		if(this.time < 0){
+			this.lost = true;
+			GameObject.Destroy(firefly);
+		}
+	}
+
+	public override void PauseAction(){
+		ui.Communique(Main.CzasMinuty(this.time));
+	}
+
+	public override string Header(){
+		return "Who turned out the lights";
+	}
+	public override string Body(){
+		return "The firefly shines for " + Main.CzasMinuty(this.time);
+	}
+
+}

@@ -114,10 +114,9 @@ public class EditorController : MonoBehaviour
 
 		activities.Insert(0, activity);
 
-		// With 31 entries this removes index 29, not the last one, so the entry at index 30 stays
-		// and the count drops back to 30.
+		// With 31 entries the oldest, at index 30, is dropped.
 		if (activities.Count > 30)
-			activities.RemoveAt(29);
+			activities.RemoveAt(30);
 
 		RefreshActivity();		
 	}

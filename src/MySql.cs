@@ -4,6 +4,7 @@ using UnityEngine;
 public class MySql : MonoBehaviour
 {
     public MenuGlowne menu;
+    public string adres = "http://maps.example/Server.php";
 
     public void AutorZmiana(string tekst)
     {
@@ -104,7 +105,7 @@ public class MySql : MonoBehaviour
 
         form.AddField("hash", Silnik.Md5Sum(akcja + "HASH_SALT_PLACEHOLDER"));
 
-        WWW www = new WWW("http://maps.example/Server.php", form);
+        WWW www = new WWW(adres, form);
 
         while(!www.isDone)
         {

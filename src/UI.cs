@@ -30,7 +30,7 @@ public class UI : MonoBehaviour {
     }
 
     //zmiana rozmiaru danej ikony
-    public IEnumerator StatusIkonaZmianaRozmiar(Transform obiekt, int id, Transform zamiennik) {
+    public IEnumerator StatusIkonaZmianaRozmiar(Transform obiekt, int id, Transform zamiennik = null) {
         int akcjaId = ++statusAkcjaId[id];
         Vector2 pozycja = StatusIkonaWysokoscPoczatek(obiekt);
         // The scale shrinks from 1.5 to 1 over about half a second.

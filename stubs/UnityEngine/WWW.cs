@@ -1,0 +1,59 @@
+// Stand-in for Unity's engine (headless, no drawing): WWW and WWWForm over System.Net.Http.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWWForm
+	{
+		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
+	}
+
+	// Starts the request at once on a background task; isDone turns true when the answer (or the failure) is in.
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		volatile bool done;
+		string textField = "", errorField;
+		byte[] bytesField = new byte[0];
+		public readonly string url;
+
+		public WWW(string url) { this.url = url; Run(() => client.GetAsync(url)); }
+		public WWW(string url, WWWForm form)
+		{
+			this.url = url;
+			var content = new FormUrlEncodedContent(form.fields);
+			Run(() => client.PostAsync(url, content));
+		}
+
+		void Run(Func<Task<HttpResponseMessage>> send)
+		{
+			Task.Run(async () =>
+			{
+				try
+				{
+					using (var response = await send())
+					{
+						bytesField = await response.Content.ReadAsByteArrayAsync();
+						textField = Encoding.UTF8.GetString(bytesField);
+						if (!response.IsSuccessStatusCode) errorField = (int)response.StatusCode + " " + response.ReasonPhrase;
+					}
+				}
+				catch (Exception e) { textField = ""; errorField = e.Message; }
+				finally { done = true; }
+			});
+		}
+
+		public bool isDone { get { return done; } }
+		public string text { get { return done ? textField : ""; } }
+		public byte[] bytes { get { return done ? bytesField : new byte[0]; } }
+		public string error { get { return done ? errorField : null; } }
+		public override bool keepWaiting { get { return !done; } }
+		public void Dispose() { }
+	}
+}
