@@ -1,4 +1,3 @@
-// Stand-in: the original EditorUI is missing; written from what its callers need.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

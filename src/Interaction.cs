@@ -9,9 +9,9 @@ public class Interaction : EditorBehaviour, IInteraction, ICollision {
 
 	[Header("Data")]
 	// Stock method run by name with this transform; empty on an enemy runs Stock.WrogZgon.
-	public string action;
-	public int[] actionId;
-	public int[] damageId;
+	public string action = string.Empty;
+	public int[] actionId = new int[0];
+	public int[] damageId = new int[0];
 	public bool enemy;
 	// Falls when what holds it breaks.
 	public bool gravity;

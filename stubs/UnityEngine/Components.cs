@@ -8,14 +8,7 @@ namespace UnityEngine
 	{
 		float aspectField = -1f;
 		public float orthographicSize = 5f;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-		public Color backgroundColor = Color.black;
-		public int cullingMask = -1;
-		public bool orthographic { get { return true; } set { } }
 		public float aspect { get { return aspectField > 0f ? aspectField : (float)Screen.width / Screen.height; } set { aspectField = value; } }
-		public void ResetAspect() { aspectField = -1f; }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		static IEnumerable<Camera> Live()
 		{
@@ -24,7 +17,6 @@ namespace UnityEngine
 		}
 		public static Camera main { get { foreach (var c in Live()) if (c.tag == "MainCamera") return c; return null; } }
 		public static Camera[] allCameras { get { return new List<Camera>(Live()).ToArray(); } }
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		// Size of the view in world units.
 		internal Vector2 ViewSize { get { float h = orthographicSize * 2f; return new Vector2(h * aspect, h); } }
@@ -45,7 +37,6 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 		// Orthographic: the ray starts on the camera's plane at that point and looks along the camera.
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0f)), transform.forward); }
-		public Ray ViewportPointToRay(Vector3 p) { return new Ray(ViewportToWorldPoint(new Vector3(p.x, p.y, 0f)), transform.forward); }
 
 		internal bool Sees(Bounds b)
 		{
@@ -57,8 +48,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Material() { }
-		public Material(Material source) { name = source.name; color = source.color; }
 	}
 	public class Sprite : Object { }
 	public class AudioClip : Object { public float length; }
@@ -70,11 +59,9 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 		public Vector3 center;
 		Material materialField;
-		public int sortingOrder;
 		public bool enabled { get { return enabledField; } set { enabledField = value; } }
-		public Material material { get { return materialField; } set { materialField = value; } }
+		public Material material { get { return materialField ?? (materialField = new Material()); } set { materialField = value; } }
 		public Material sharedMaterial { get { return materialField; } set { materialField = value; } }
-		public Material[] materials { get { return materialField == null ? new Material[0] : new[] { materialField }; } set { materialField = value.Length > 0 ? value[0] : null; } }
 		public Bounds bounds
 		{
 			get
@@ -93,14 +80,13 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 
 	public enum LightShadows { None, Hard, Soft }
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1f, range = 10f;
+		public float intensity = 1f;
 		public LightShadows shadows = LightShadows.None;
 	}
 
@@ -108,11 +94,8 @@ namespace UnityEngine
 	{
 		bool playing;
 		public bool isPlaying { get { return playing; } }
-		public bool isStopped { get { return !playing; } }
 		public void Play() { playing = true; }
-		public void Play(bool withChildren) { Play(); if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) p.playing = true; }
 		public void Stop() { playing = false; }
-		public void Stop(bool withChildren) { Stop(); if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) p.playing = false; }
 	}
 
 	public class AnimationClip : Object
@@ -126,15 +109,13 @@ namespace UnityEngine
 		public AnimationClip clip { get; internal set; }
 		public string name { get; internal set; }
 		public bool enabled;
-		public float speed = 1f, time, weight;
+		public float speed = 1f, time;
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 	}
 
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		// Clips by name, in the order added (copied when the object is cloned).
 		List<AnimationClip> clips = new List<AnimationClip>();
 		List<string> names = new List<string>();
@@ -156,8 +137,6 @@ namespace UnityEngine
 			else { clips.Add(clip); names.Add(newName); }
 			if (this.clip == null) this.clip = clip;
 		}
-		public AnimationClip GetClip(string name) { int i = names.IndexOf(name); return i < 0 ? null : clips[i]; }
-		public int GetClipCount() { return clips.Count; }
 		public AnimationState this[string name] { get { foreach (var s in States()) if (s.name == name) return s; return null; } }
 
 		public bool Play()
@@ -171,15 +150,12 @@ namespace UnityEngine
 		{
 			AnimationState target = this[animation];
 			if (target == null) return false;
-			foreach (var s in States()) if (s != target) { s.enabled = false; s.time = 0f; s.weight = 0f; }
+			foreach (var s in States()) if (s != target) { s.enabled = false; s.time = 0f; }
 			if (!target.enabled) { target.enabled = true; target.time = 0f; }
-			target.weight = 1f;
 			return true;
 		}
-		public bool CrossFade(string animation) { return Play(animation); }
-		public void Stop() { foreach (var s in States()) { s.enabled = false; s.time = 0f; s.weight = 0f; } }
-		public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; s.weight = 0f; } }
-		public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0f; }
+		public void Stop() { foreach (var s in States()) { s.enabled = false; s.time = 0f; } }
+		public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
 		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
 		public bool isPlaying { get { foreach (var s in States()) if (s.enabled) return true; return false; } }
 
@@ -192,7 +168,7 @@ namespace UnityEngine
 				{
 					if (!s.enabled) continue;
 					s.time += Time.deltaTime * s.speed;
-					if ((s.speed >= 0f && s.time >= s.length) || (s.speed < 0f && s.time <= 0f)) { s.enabled = false; s.time = 0f; s.weight = 0f; }
+					if ((s.speed >= 0f && s.time >= s.length) || (s.speed < 0f && s.time <= 0f)) { s.enabled = false; s.time = 0f; }
 				}
 			}
 		}
@@ -201,25 +177,26 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f;
-		public bool loop, mute, playOnAwake = true;
+		public float volume = 1f;
+		public bool loop, mute;
 		[NonSerialized] bool playing;
-		[NonSerialized] float startedAt;
+		[NonSerialized] float startedAt, oneShotsEnd = -1f;
+		// Playing from Play until Stop or the clip's end (a looping clip until Stop), or while a one-shot lasts.
 		public bool isPlaying
 		{
-			get { return playing && (loop || (clip != null && Time.unscaledTime <= startedAt + clip.length)); }
+			get
+			{
+				float now = Time.unscaledTime;
+				return (playing && (loop || (clip != null && now <= startedAt + clip.length))) || now <= oneShotsEnd;
+			}
 		}
 		public void Play() { playing = true; startedAt = Time.unscaledTime; }
-		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
-		[NonSerialized] internal AudioClip lastOneShot;
+		public void Stop() { playing = false; oneShotsEnd = -1f; }
+		public void PlayOneShot(AudioClip clip) { if (clip != null) oneShotsEnd = Math.Max(oneShotsEnd, Time.unscaledTime + clip.length); }
 	}
 
 	public class AudioListener : Behaviour
 	{
 		public static bool pause;
-		public static float volume = 1f;
 	}
 }
