@@ -10,7 +10,7 @@ namespace UnityEngine
 	public static class Host
 	{
 		static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
-		internal static bool building;
+		internal static bool building, unloading;
 		internal static int pendingScene = -1;
 		public static int frameCount { get; private set; }
 		public static event Action<int> SceneLoaded;
@@ -42,8 +42,13 @@ namespace UnityEngine
 			int index = pendingScene;
 			pendingScene = -1;
 			if (!scenes.TryGetValue(index, out Action build)) throw new InvalidOperationException("Scene " + index + " was not registered with Host.RegisterScene.");
-			foreach (var g in GameObject.all.ToArray())
-				if (!g.destroyed && g.transform.parentTransform == null && !g.dontDestroy) PlayerLoop.DestroyNow(g);
+			unloading = true;
+			try
+			{
+				foreach (var g in GameObject.all.ToArray())
+					if (!g.destroyed && g.transform.parentTransform == null && !g.dontDestroy) PlayerLoop.DestroyNow(g);
+			}
+			finally { unloading = false; }
 			building = true;
 			try { build(); }
 			finally { building = false; }
@@ -63,11 +68,8 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1f;
 		public static float deltaTime { get; private set; } = 1f / 60f;
-		public static float unscaledDeltaTime { get { return 1f / 60f; } }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static int frameCount { get { return Host.frameCount; } }
+		internal static float unscaledTime { get; private set; }
 		internal static void Advance()
 		{
 			deltaTime = 1f / 60f * timeScale;
@@ -84,7 +86,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -118,12 +119,9 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return previous.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool anyKey { get { return previous.Count > 0; } }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static int touchCount { get { return current.Length; } }
 		public static Touch GetTouch(int index) { return current[index]; }
 		public static Touch[] touches { get { return (Touch[])current.Clone(); } }
-		public static bool multiTouchEnabled { get; set; } = true;
 	}
 
 	public static class Screen
@@ -157,7 +155,6 @@ namespace UnityEngine
 			set { streamingField = Path.GetFullPath(value); }
 		}
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static int targetFrameRate { get; set; } = -1;
 	}
 
 	// Headless: no asset files; each path gives one blank placeholder asset (the same object every time).
@@ -245,8 +242,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public int buildIndex { get; internal set; }
-		public string name { get { return buildIndex.ToString(); } }
-		public bool IsValid() { return buildIndex >= 0; }
 	}
 
 	public static class SceneManager

@@ -34,7 +34,6 @@ namespace UnityEngine
 		public bool isTrigger;
 		public virtual Vector2 offset { get { return Vector2.zero; } set { } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public bool OverlapPoint(Vector2 point) { return Physics2D.Contains(bounds, point); }
 		internal bool Live { get { return !destroyed && enabledField && gameObject.activeInHierarchy; } }
 	}
 
@@ -69,7 +68,6 @@ namespace UnityEngine
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 		public Vector2 point { get; set; }
 		public Vector2 normal { get; set; }
-		public Vector2 centroid { get; set; }
 		public float distance { get; set; }
 		public float fraction { get; set; }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
@@ -153,7 +151,6 @@ namespace UnityEngine
 		static Dictionary<long, KeyValuePair<Collider2D, Collider2D>> touching = new Dictionary<long, KeyValuePair<Collider2D, Collider2D>>();
 
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { ignored[layer1, layer2] = ignored[layer2, layer1] = ignore; }
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
 
 		static List<Collider2D> Colliders(int layerMask)
 		{
@@ -173,8 +170,6 @@ namespace UnityEngine
 			foreach (var c in Colliders(layerMask)) if (Contains(c.bounds, point)) return c;
 			return null;
 		}
-		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
-		{ return Colliders(layerMask).FindAll(c => Contains(c.bounds, point)).ToArray(); }
 
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
 		{
@@ -185,16 +180,12 @@ namespace UnityEngine
 				return (closest - point).sqrMagnitude <= radius * radius;
 			}).ToArray();
 		}
-		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-		{ var all = OverlapCircleAll(point, radius, layerMask); return all.Length > 0 ? all[0] : null; }
 
 		public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers)
 		{
 			Vector2 h = new Vector2(Math.Abs(size.x), Math.Abs(size.y)) * 0.5f;
 			return Colliders(layerMask).FindAll(c => Overlap(point - h, point + h, c.bounds)).ToArray();
 		}
-		public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers)
-		{ var all = OverlapBoxAll(point, size, angle, layerMask); return all.Length > 0 ? all[0] : null; }
 
 		// Swept box against every box: a box already overlapping at the start is hit at distance 0.
 		public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -233,19 +224,13 @@ namespace UnityEngine
 				}
 				hits.Add(new RaycastHit2D
 				{
-					collider = c, distance = enter, centroid = centroid, point = point, normal = normal,
+					collider = c, distance = enter, point = point, normal = normal,
 					fraction = float.IsInfinity(distance) || distance == 0f ? 0f : enter / distance
 				});
 			}
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
 			return hits.ToArray();
 		}
-		public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{ var all = BoxCastAll(origin, size, angle, direction, distance, layerMask); return all.Length > 0 ? all[0] : default(RaycastHit2D); }
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{ return BoxCastAll(origin, Vector2.zero, 0f, direction, distance, layerMask); }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{ return BoxCast(origin, Vector2.zero, 0f, direction, distance, layerMask); }
 
 		internal static void UpdateTriggers()
 		{
@@ -269,6 +254,18 @@ namespace UnityEngine
 				if (!now.ContainsKey(kv.Key)) { Tell(kv.Value.Key, kv.Value.Value, "OnTriggerExit2D"); Tell(kv.Value.Value, kv.Value.Key, "OnTriggerExit2D"); }
 			foreach (var kv in now)
 				if (!before.ContainsKey(kv.Key)) { Tell(kv.Value.Key, kv.Value.Value, "OnTriggerEnter2D"); Tell(kv.Value.Value, kv.Value.Key, "OnTriggerEnter2D"); }
+		}
+		// A collider going away ends its contacts at once, while both objects are still whole (as Unity does).
+		internal static void EndContacts(Collider2D col, bool quietly)
+		{
+			foreach (var kv in new List<KeyValuePair<long, KeyValuePair<Collider2D, Collider2D>>>(touching))
+			{
+				if (kv.Value.Key != (object)col && kv.Value.Value != (object)col) continue;
+				touching.Remove(kv.Key);
+				if (quietly) continue;
+				Tell(kv.Value.Key, kv.Value.Value, "OnTriggerExit2D");
+				Tell(kv.Value.Value, kv.Value.Key, "OnTriggerExit2D");
+			}
 		}
 		static void Tell(Collider2D self, Collider2D other, string message)
 		{

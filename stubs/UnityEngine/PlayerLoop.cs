@@ -184,6 +184,7 @@ namespace UnityEngine
 			if (obj == null) return;
 			if (obj is GameObject go)
 			{
+				foreach (var c in go.components.ToArray()) if (c is Collider2D col) Physics2D.EndContacts(col, Host.unloading);
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
 				foreach (var c in go.components.ToArray()) if (!(c is Transform)) DestroyNow(c);
 				Transform t = go.transform;
@@ -203,6 +204,7 @@ namespace UnityEngine
 					StopCoroutines(b);
 					invokes.RemoveAll(i => i.owner == (object)b);
 				}
+				if (c is Collider2D col) Physics2D.EndContacts(col, Host.unloading);
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
 				components.Remove(c);

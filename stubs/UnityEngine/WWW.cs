@@ -15,15 +15,13 @@ namespace UnityEngine
 	}
 
 	// Starts the request at once on a background task; isDone turns true when the answer (or the failure) is in.
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		volatile bool done;
 		string textField = "", errorField;
-		byte[] bytesField = new byte[0];
 		public readonly string url;
 
-		public WWW(string url) { this.url = url; Run(() => client.GetAsync(url)); }
 		public WWW(string url, WWWForm form)
 		{
 			this.url = url;
@@ -39,8 +37,7 @@ namespace UnityEngine
 				{
 					using (var response = await send())
 					{
-						bytesField = await response.Content.ReadAsByteArrayAsync();
-						textField = Encoding.UTF8.GetString(bytesField);
+						textField = Encoding.UTF8.GetString(await response.Content.ReadAsByteArrayAsync());
 						if (!response.IsSuccessStatusCode) errorField = (int)response.StatusCode + " " + response.ReasonPhrase;
 					}
 				}
@@ -51,9 +48,7 @@ namespace UnityEngine
 
 		public bool isDone { get { return done; } }
 		public string text { get { return done ? textField : ""; } }
-		public byte[] bytes { get { return done ? bytesField : new byte[0]; } }
 		public string error { get { return done ? errorField : null; } }
 		public override bool keepWaiting { get { return !done; } }
-		public void Dispose() { }
 	}
 }
