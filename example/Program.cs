@@ -52,6 +52,7 @@ public static class Program
                 Info.sciezkaGra = Path.Combine(Application.persistentDataPath, "level.txt");
                 Info.kampania = Info.edytor = false;
                 Info.achievement = new bool[6];
+                Info.scena = 1;
                 Silnik.ScenaLadowanie(3);
                 break;
             case "room":

@@ -19,6 +19,8 @@ static class Run
         string data = Path.Combine(Path.GetTempPath(), "fox-tests-" + System.Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data);
         Application.persistentDataPath = data;
+        Info.state = new[] { 5, 0 };
+        Mouse.number = 0;
         return data;
     }
 
@@ -36,6 +38,13 @@ static class Run
     /// </summary>
     public static string Keep(string script, params string[] args)
     {
+        for (int i = 0; i < args.Length; i++)
+            if (args[i].Contains('\n'))
+            {
+                string path = Path.Combine(Application.persistentDataPath, "map" + i + ".txt");
+                File.WriteAllText(path, args[i]);
+                args[i] = path;
+            }
         Directory.SetCurrentDirectory(Root);
         Application.streamingAssetsPath = Path.Combine(Root, "src", "StreamingAssets");
         StringWriter output = new StringWriter();

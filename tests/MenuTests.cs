@@ -1,0 +1,118 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The main menu, online maps, the ad, music and the tile grid (issue 6): `menu [SERVER]`, `grid [mapa]`.
+/// </summary>
+public class MenuTests
+{
+    static readonly string Sample = Path.Combine(Run.Root, "example", "maps", "sample.txt");
+
+    static string Url()
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        return "http://127.0.0.1:" + port + "/Server.php";
+    }
+
+    [Fact]
+    public void EntriesOpenTheRoomAndAnEditorSlotAndSaveTheSteering()
+    {
+        Assert.Contains("scene 2", Run.Script("call MenuGlowne.Sterowanie 2\ncall MenuGlowne.Kampania\nwait 1", "menu"));
+        Assert.Equal(2, PlayerPrefs.GetInt("Opcje1"));
+        Assert.Contains("scene 4", Run.Script("call MenuGlowne.Edytor 3\nwait 1", "menu"));
+        Assert.True(Info.edytor);
+        Assert.Equal(Path.Combine(Application.persistentDataPath, "Edytor", "3.txt"), Info.sciezkaGra);
+    }
+
+    [Fact]
+    public void AuthorShareListDownloadPlayAndRateAgainstTheServer()
+    {
+        string url = Url(), data = Run.Data(), dll = "stubs/MapServer/bin/Debug/net10.0/MapServer.dll";
+        if (!File.Exists(Path.Combine(Run.Root, dll)))
+            Process.Start(new ProcessStartInfo("dotnet", "build stubs/MapServer") { WorkingDirectory = Run.Root }).WaitForExit();
+        Process server = Process.Start(new ProcessStartInfo("dotnet", dll + " " + url.Split(':', '/')[4]) { WorkingDirectory = Run.Root, RedirectStandardOutput = true });
+        try
+        {
+            Assert.Contains("listening", server.StandardOutput.ReadLine());
+            Directory.CreateDirectory(Path.Combine(data, "Edytor"));
+            File.Copy(Sample, Path.Combine(data, "Edytor", "2.txt"));
+            File.Copy(Sample, Path.Combine(data, "Edytor", "3.txt"));
+            string output = Run.Keep("type MenuGlowne.onlineAutorTekst Lis\ncall MenuGlowne.Autor\nwait 60\n"
+                + "type MenuGlowne.onlineNazwaTekst Gory\ncall MenuGlowne.Udostepnij 2\nwait 60\ntype MenuGlowne.onlineNazwaTekst Las\ncall MenuGlowne.Udostepnij 3\nwait 60\n"
+                + "call MenuGlowne.Szukaj\nwait 60\ncall MenuGlowne.Pobierz 0\nwait 10\ncall Controller.Quit\nwait 2\ncall MenuGlowne.Ocen 4\nwait 60", "menu", url);
+            Assert.Equal(1, PlayerPrefs.GetInt("AutorId"));
+            Assert.Contains("Map shared, id 2", output);
+            Assert.Contains("text Mapa0: Las - Lis   views: 0   rating: 0", output);
+            Assert.Contains("scene 3\n", output.Substring(output.IndexOf("Mapa0")));
+            Assert.True(Info.online);
+            Assert.Equal(File.ReadAllText(Sample), File.ReadAllText(Path.Combine(data, "Online", "2.txt")));
+            Assert.EndsWith("text Komunikat: Rating: 4", output.Substring(0, output.IndexOf("state")).Trim());
+            // Gory came first, was not downloaded nor rated: ascending it leads in every order, descending Las does (no order: as shared).
+            for (int order = 0; order < 5; order++)
+                foreach (bool desc in new[] { false, true })
+                {
+                    Info.onlineSortowanie = !desc;
+                    Assert.Contains("Mapa0: " + (desc && order < 4 ? "Las" : "Gory"), Run.Keep("call MenuGlowne.Kategoria " + order + "\ncall MenuGlowne.Sortowanie\ncall MenuGlowne.Szukaj\nwait 60", "menu", url));
+                }
+            output = Run.Keep("type MenuGlowne.onlineNazwaTekst OR\ntype MenuGlowne.onlineAutorTekst li\ncall MenuGlowne.Szukaj\nwait 60\ntype MenuGlowne.onlineAutorTekst zz\ncall MenuGlowne.Szukaj\nwait 60", "menu", url);
+            Assert.Contains("Maps found: 1\ntext Mapa0: Gory", output);
+            Assert.Contains("No maps found", output);
+        }
+        finally { server.Kill(); }
+    }
+
+    [Fact]
+    public void ServerDownShowsErrorAndNoInternetTheConnectionError()
+    {
+        Assert.Contains("text Komunikat: Error", Run.Script("type MenuGlowne.onlineAutorTekst Lis\ncall MenuGlowne.Autor\nwait 60", "menu", Url()));
+        Application.internetReachability = NetworkReachability.NotReachable;
+        try { Assert.Contains("text Komunikat: Internet connection error", Run.Script("call MenuGlowne.Szukaj\nwait 1", "menu")); }
+        finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+    }
+
+    [Fact]
+    public void AdStartsInTheMenuStaysAndAWinShowsIt()
+    {
+        Run.Script("call MenuGlowne.Sterowanie 2\nwait 1", "menu");
+        Reklama reklama = Silnik.reklama;
+        FieldInfo interstitial = typeof(Reklama).GetField("interstitial", BindingFlags.NonPublic | BindingFlags.Instance);
+        interstitial.SetValue(reklama, null);
+        AudioListener.pause = true; // the ad's close sets it back, sound being on
+        string map = Path.Combine(Application.persistentDataPath, "win.txt"); // walk right to the finish at x 5
+        File.WriteAllText(map, "0\n0:0:0:1:20:1:5:1:-2:0:16:4\n15\t17\n" + string.Concat(Enumerable.Range(-2, 17).Select(x => x + "\t0\n")) + "*\n*\n");
+        string output = Run.Keep("hold RightArrow 120\nwait 400", "level", map);
+        Assert.Contains("scene 1", output.Substring(output.IndexOf("scene 3")));
+        Assert.True(reklama && reklama == Silnik.reklama);
+        Assert.False(((InterstitialAd)interstitial.GetValue(reklama)).IsLoaded() || AudioListener.pause);
+    }
+
+    [Fact]
+    public void MusicSwitchesTracksOnOneSourceAcrossScenes()
+    {
+        Run.Script("wait 1", "menu");
+        AudioSource music = GameObject.Find("Muzyka").GetComponent<AudioSource>();
+        Assert.True(music.isPlaying && music.clip.name == "Menu");
+        Run.Keep("wait 1", "level", Sample);
+        Assert.True(music.isPlaying && music.clip.name == "Medieval");
+        Silnik.Music(MusicType.None);
+        Assert.False(music.isPlaying);
+        Assert.Single(Object.FindObjectsOfType<AudioSource>(), source => source.name == "Muzyka");
+    }
+
+    [Fact]
+    public void GridFillsFromTheNormalOrTheMapTiles()
+    {
+        Assert.Contains("text Siatka: 14651 tiles: Zwykly0(Clone) 4914, Zwykly1(Clone) 4914, Zwykly2(Clone) 4823", Run.Script("wait 1", "grid"));
+        Assert.Contains("text Siatka: 14651 tiles: Mapa0(Clone) 3731, Mapa1(Clone) 3640, Mapa2(Clone) 3640, Mapa3(Clone) 3640", Run.Script("wait 1", "grid", "mapa"));
+    }
+}
