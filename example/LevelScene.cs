@@ -163,18 +163,18 @@ public static class LevelScene
         array[7] = Crate("Detonator", "Detonator", new[] { 2, 4 }, true, true);
         array[8] = Crate("Nitro", "Nitro", all, false, false);
         array[9] = Crate("TNT", "TNT", new[] { 1, 2, 3, 4 }, false, true);
-        Make("Zegar", array[9].transform);
+        Make("Zegar", array[9].transform).transform.SetSiblingIndex(0);
         array[10] = Crate("Arrow", "Arrow", new[] { 2 }, false, true);
         array[10].tag = "Untagged";
-        array[11] = Crate("Activator", "Activator", new[] { 2, 4 }, true, true);
-        array[11].tag = "Untagged";
+        array[11] = Make("Activator", root);
         array[11].AddComponent<Activator>();
+        Crate(array[11], "Activator", new[] { 2, 4 }, true, true).tag = "Untagged";
         array[12] = Make("Empty", root);
         Model(array[12], Vector3.one);
         array[12].AddComponent<Empty>();
         array[13] = Pickup(root, "Star", "Star");
         array[14] = Make("Bush", root);
-        Model(array[14], Vector3.one);
+        Model(array[14], Vector3.one, Vector3.forward * .5f);
         string[] terrain = { "Grass", "Stone", "Dirt", "Wood" };
         for (int id = 15; id <= 26; id++)
         {
@@ -206,9 +206,9 @@ public static class LevelScene
         array[30].GetComponent<Interaction>().actionId = new[] { 2, 4 };
         Clips(array[30].transform.GetChild(0).gameObject, ("begin", 1), ("end", 1));
         array[31] = Make("RailHorizontal", root);
-        Model(array[31], Vector3.one);
+        Model(array[31], Vector3.one, Vector3.forward * .5f);
         array[32] = Make("RailVertical", root);
-        Model(array[32], Vector3.one);
+        Model(array[32], Vector3.one, Vector3.forward * .5f);
         GameObject ground = Make("Ground", root);
         Model(ground, Vector3.one);
         land = new LandStock.Land { array = array, ground = ground };
@@ -250,7 +250,11 @@ public static class LevelScene
 
     static GameObject Crate(string name, string action, int[] ids, bool destruction, bool bounce)
     {
-        GameObject crate = Make(name, root);
+        return Crate(Make(name, root), action, ids, destruction, bounce);
+    }
+
+    static GameObject Crate(GameObject crate, string action, int[] ids, bool destruction, bool bounce)
+    {
         crate.tag = "Crate";
         crate.layer = 8;
         crate.AddComponent<BoxCollider2D>();

@@ -23,8 +23,12 @@ public class MenuGlowne : MonoBehaviour {
 	int[] mapyId = new int[0];
 
 	//Funkcje unity
-	void Start(){
+	// Awake: the entries can be used before the first frame's Start
+	void Awake(){
 		mysql = GetComponent<MySql>();
+	}
+
+	void Start(){
 		Silnik.Music(MusicType.Menu);
 	}
 

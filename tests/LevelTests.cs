@@ -76,4 +76,99 @@ public class LevelTests
         Vector2[] arrows = Positions(Play(Map(""), "touch 600 100 30\nprint\ntouch 1800 100 2\nwait 5\nprint", 1));
         Assert.True(arrows[0].x > 2 && arrows[1].y > 1.5f);
     }
+
+    static string Above(string dynamic, int x = 0)
+    {
+        return Map(dynamic, x + ":0:" + x + ":3:50:1:60:1:-2:0:40:4");
+    }
+
+    static float Highest(string map)
+    {
+        return Positions(Play(map, string.Concat(Enumerable.Repeat("wait 2\nprint\n", 40)))).Max(p => p.y);
+    }
+
+    [Fact]
+    public void CratesAndPickupsServeTheirStockMethods()
+    {
+        Run.Data();
+        Info.state[1] = 99;
+        PlayerPrefs.SetInt("Opcje1", 2);
+        Assert.Contains("lives 6 coins 3", Run.Keep("wait 60", "level", Above(Group(2, "0 1"))));
+        Assert.Contains("lives 6", Play(Above(Group(1, "0 1")), "wait 60"));
+        string mouse = Play(Above(Group(3, "0 1") + Group(28, "3 1")), "wait 60\nprint\nhold RightArrow 30\nprint");
+        Assert.Contains("mice 1", mouse);
+        Assert.Contains("mice 0 crates 0 lost False", Last(mouse));
+        Play(Map(Group(0, "3 1", "3 2", "3 3")), "hold RightArrow 30\nhold X 1\nwait 60");
+        Assert.Equal(1, Info.map.CratesAmount());
+        Assert.Equal(1, Info.map.createdObjects[2].transform.position.y, 2);
+        string tnt = Play(Above(Group(0, "1 1") + Group(9, "0 1")), "wait 60\nprint\nwait 200");
+        Assert.Contains("crates 2 lost False", tnt);
+        Assert.Contains("crates 0 lost True", Last(tnt));
+        Assert.Contains("crates 0 lost True", Play(Map(Group(0, "4 1") + Group(8, "3 1")), "hold RightArrow 30\nwait 10"));
+        Assert.Contains("crates 0 lost False", Play(Above(Group(7, "0 1") + Group(0, "21 1") + Group(8, "20 1")), "wait 60"));
+        Assert.True(Highest(Above(Group(10, "0 1"))) > Highest(Above(Group(0, "0 1"))) + 1);
+        Assert.Contains("crates 1", Play(Above(Group(11, "0 1 1") + Group(12, "5 1 0")), "wait 60"));
+    }
+
+    [Fact]
+    public void BigRabbitAttacksInViewHurtsOnTouchAndLeavesABounce()
+    {
+        string touch = Play(Map(Group(28, "3 1")), "wait 30\nhold RightArrow 30");
+        Assert.True(Object.FindObjectOfType<BigRabbit>().transform.GetChild(0).GetComponent<Animation>().IsPlaying("attack"));
+        Assert.Contains("lost True", Last(touch));
+        Play(Above(Group(28, "0 1")), "wait 40\nhold RightArrow Space 1\nhold RightArrow 6\nwait 35");
+        Assert.True(Object.FindObjectOfType<Bounce>().animation.IsPlaying("bounce"));
+    }
+
+    [Fact]
+    public void ElevatorTravelsWaitsComesBackAndCarriesTheFox()
+    {
+        Vector2[] p = Positions(Play(Above(Group(27, "0 1 20:5:0:3:0:0")), "wait 100\nprint\nwait 115\nprint"));
+        Assert.True(p[0].x > 2 && p[0].y > 1);
+        Assert.Equal(0, Object.FindObjectOfType<Elevator>().transform.position.x, 1);
+        Assert.True(p[1].x < .5f);
+    }
+
+    [Fact]
+    public void DeathTakesALifeAndRespawnsAtTheCheckpointWithNoLivesTheLevelRestarts()
+    {
+        string map = Map(Group(0, "2 1") + Group(5, "5 1"), gapFrom: 9, gapTo: 11);
+        string output = Play(map, "hold RightArrow 30\nhold X 1\nwait 20\nhold RightArrow 30\nhold X 1\nwait 20\nhold RightArrow 60\nwait 150\nprint\nhold LeftArrow 40");
+        Assert.Contains("player (5.00, 0.50) lives 4", output);
+        Assert.True(Positions(output).Last().x < 1.5f);
+        Run.Data();
+        Info.state[0] = 0;
+        PlayerPrefs.SetInt("Opcje1", 2);
+        output = Run.Keep("hold RightArrow 120\nwait 150", "level", Map("", gapFrom: 3, gapTo: 11));
+        Assert.Equal(2, Regex.Matches(output, "^scene 3", RegexOptions.Multiline).Count);
+        Assert.Contains("lives 5", Last(output));
+    }
+
+    [Fact]
+    public void WinShowsTheEarnedCrystalsAndReturnsToThePreviousScene()
+    {
+        string output = Play(Map("", "0:0:0:1:2:1:4:1:-2:0:40:4"), "hold RightArrow 40\nwait 400");
+        Assert.Contains("scene 1", output);
+        Assert.True(Info.achievement[0] && Info.achievement[1]);
+    }
+
+    [Fact]
+    public void PauseShowsTheCratesAndContinueRestartAndQuitWork()
+    {
+        string output = Play(Map(Group(0, "3 1")), "hold Escape 1\nprint\ncall PopupMenu.Continue\nprint\nwait 1\nhold Escape 1\ncall PopupMenu.Restart\nwait 2\nhold Escape 1\ncall PopupMenu.Quit\nwait 2");
+        Assert.Contains("text Komunikat: 0/1", output);
+        Assert.Contains("pause True", output);
+        Assert.Contains("pause False", output);
+        Assert.Equal(2, Regex.Matches(output, "^scene 3", RegexOptions.Multiline).Count);
+        Assert.Contains("scene 1", output);
+    }
+
+    [Fact]
+    public void FoxRollRollsBySpeedOfInputAndDrills()
+    {
+        Vector2[] p = Positions(Play(Map("", "1:0:0:1:50:1:60:1:-2:0:40:4"), "wait 60\nprint\nhold RightArrow 60\nprint\nhold LeftArrow 60\nprint"));
+        Assert.IsType<FoxRoll>(Controller.player);
+        Assert.True(p[1].x - p[0].x > 5 && p[2].x - p[1].x < 2.5f);
+        Assert.Contains("crates 2", Play(Map(Group(0, "5 1", "6 1", "7 1"), "1:0:4:7:50:1:60:1:-2:0:40:4"), "wait 5\nhold DownArrow 1\nwait 60"));
+    }
 }

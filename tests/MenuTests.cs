@@ -104,8 +104,8 @@ public class MenuTests
         Assert.True(music.isPlaying && music.clip.name == "Menu");
         Run.Keep("wait 1", "level", Sample);
         Assert.True(music.isPlaying && music.clip.name == "Medieval");
-        Silnik.Music(MusicType.None);
-        Assert.False(music.isPlaying);
+        Run.Keep("wait 1", "editor", "1");
+        Assert.False(music.isPlaying || music.clip);
         Assert.Single(Object.FindObjectsOfType<AudioSource>(), source => source.name == "Muzyka");
     }
 

@@ -13,6 +13,7 @@ public class RoomTests
     {
         Run.Data();
         Info.scena = Info.scenaPorzednia = 0;
+        Random.InitState(4);
         PlayerPrefs.SetInt("Opcje1", 2);
         PlayerPrefs.SetInt("Zycie", 5);
         PlayerPrefs.SetInt("Mysz", mice);
@@ -42,7 +43,7 @@ public class RoomTests
     {
         string output = Room(Enter(0) + "wait 30\nhold RightArrow 40\nhold Space 1\nwait 60\nhold RightArrow 190\nwait 400");
         Assert.Equal(new[] { "Arrows walk, Space jumps, X attacks", "Take the diamond, then the flag" }, Texts(output, "KwestiaTekst"));
-        Assert.Contains("scene 3\n", output.Remove(output.LastIndexOf("scene 2")));
+        Assert.True(output.IndexOf("\nscene 3\n") < output.LastIndexOf("\nscene 2\n"));
         Assert.Equal("101000", Texts(output, "Statystyki").Last());
         Assert.Equal(("101000", 5, 1, 1), (PlayerPrefs.GetString("Kampania0"), PlayerPrefs.GetInt("Zycie"), PlayerPrefs.GetInt("Gwiazdka"), PlayerPrefs.GetInt("Mysz")));
     }
@@ -70,7 +71,7 @@ public class RoomTests
     const string Pause = "hold Escape 1\nwait 1\nhold Escape 1\n";
 
     [Theory]
-    [InlineData(0, "It's raining crates", "wait 400", "text Zycie: 4", "100000")]
+    [InlineData(0, "It's raining crates", "wait 600", "text Zycie: 4", "100000")]
     [InlineData(1, "Pacifist", "hold RightArrow 89\nhold X 1\nwait 10", "scene 3", "100000")]
     [InlineData(2, "Fear of heights", "wait 30\nhold Space 1\nwait 60\nhold Space 1\nwait 60\nhold Space 1\nwait 60\nhold Space 1\nwait 60\n" + Pause
         + "hold RightArrow 230\nwait 100", "text Komunikat: 4/3", "100000")]

@@ -112,7 +112,7 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
-		static FieldInfo[] SerializedFields(Type type)
+		internal static FieldInfo[] SerializedFields(Type type)
 		{
 			if (fieldCache.TryGetValue(type, out var fs)) return fs;
 			var list = new List<FieldInfo>();
@@ -222,6 +222,11 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
+			// As Unity's serializer: a new script's serialized fields are never null (empty arrays, lists, strings, classes).
+			if (c is MonoBehaviour)
+				foreach (var f in Object.SerializedFields(type))
+					if (f.GetValue(c) == null && !typeof(Object).IsAssignableFrom(f.FieldType))
+						f.SetValue(c, f.FieldType == typeof(string) ? "" : f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
 			Attach(c);
 			if (c is MonoBehaviour mb && PlayerLoop.AwakeAllowed) PlayerLoop.TryAwake(mb);
 			return c;
