@@ -56,7 +56,10 @@ public static class Program
                 Silnik.ScenaLadowanie(3);
                 break;
             case "room":
-                Silnik.ScenaLadowanie(2);
+                // Entered from the main menu, as a player does.
+                Silnik.ScenaLadowanie(1);
+                Step();
+                Find("MenuGlowne").SendMessage("Kampania");
                 break;
             case "menu":
                 if (args.Length > 1) MenuScene.server = args[1];

@@ -29,6 +29,9 @@ public class MenuGlowne : MonoBehaviour {
 	}
 
 	void Start(){
+		// A new player starts the campaign with 5 lives.
+		if(!PlayerPrefs.HasKey("Zycie"))
+			PlayerPrefs.SetInt("Zycie", 5);
 		Silnik.Music(MusicType.Menu);
 	}
 

@@ -21,7 +21,11 @@ public class Mouse : MonoBehaviour {
 	/// </summary>
 	public bool ChangeNumber(int delta){
 
-		bool result = delta > 0 || (!disabled && number > 0);
+		// Switched off, the mice neither protect nor get used up.
+		if(disabled && delta < 0)
+			return false;
+
+		bool result = delta > 0 || number > 0;
 
 		number = Mathf.Clamp(number + delta, 0, 3);
 

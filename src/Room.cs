@@ -250,7 +250,9 @@ public class Room : MonoBehaviour, IController
 
     public void Restart()
     {
-        Silnik.ScenaLadowanie(Info.scenaPorzednia);
+        // A reload is not a return from a level, whose results Start would save again.
+        Info.scenaPorzednia = Info.scena;
+        Silnik.ScenaLadowanie(Info.scena);
     }
 
     public void Continue()

@@ -67,6 +67,7 @@ public static class Silnik {
 			Info.scenaPorzednia = Info.scena;
 
 		Info.scena = id;
+		Info.Lost = false;
 		Info.Pause = false;
 		Time.timeScale = 1;
 

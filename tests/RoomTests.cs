@@ -93,7 +93,7 @@ public class RoomTests
         Assert.Contains("\nscene 1\n", Room("wait 5\nhold Escape 1\ncall PopupMenu.Quit\nwait 2"));
     }
 
-    [Fact(Skip = "Room.Restart loads Info.scenaPorzednia (0 from the command line: no such scene); reported to the lead")]
+    [Fact]
     public void PauseMenuRestart_ReloadsTheRoom()
     {
         Assert.Equal(2, Regex.Matches(Room("wait 5\nhold Escape 1\ncall PopupMenu.Restart\nwait 2"), "^scene 2$", RegexOptions.Multiline).Count);
