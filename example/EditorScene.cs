@@ -53,9 +53,6 @@ public static class EditorScene
         foreach (GameObject panel in new[] { ui.center, ui.settings, ui.form, ui.cratesSelector }) panel.SetActive(false);
 
         EditorController controller = Make("EditorController", null).AddComponent<EditorController>();
-        // Unity's serializer gives these serialized fields empty values, never null.
-        controller.activities = new List<EditorController.Activity>();
-        controller.field = new Field { subobject = new List<GameObject>() };
         controller.layerUI = 1 << 5;
         controller.activityGameObject = tool[2].gameObject;
         controller.activityGameObject.SetActive(false);
@@ -92,22 +89,13 @@ public static class EditorScene
     static EditorStock Stock(EditorStock stock, Transform root)
     {
         GameObject[] prefab = LevelScene.Land(root).array;
-        // Decorations stand behind the play plane, so a tap on an elevator finds it before its rail.
-        foreach (int id in new[] { 14, 31, 32 }) prefab[id].transform.GetChild(0).localPosition = new Vector3(0, 0, .5f);
-        // PrepareField removes only the first EditorBehaviour (Interaction); a kept Activator would be the ILoad
-        // that takes the saved links when the map is opened again.
-        Object.DestroyImmediate(prefab[11].GetComponent<Activator>());
 
         EditorElevator elevator = Make("EditorElevator", root).AddComponent<EditorElevator>();
         elevator.value = new[] { 20, 5 };
         elevator.valueName = new[] { "Speed", "Delay" };
         elevator.requiredFieldType = new[] { "31", "32" };
-        // EditorConnector, not EditorActivator: EditorActivator.AddNonstandard copies connectionType only, so a placed
-        // activator has no value/valueName arrays (Unity's serializer gives empty ones; the stand-in leaves null).
-        EditorConnector activator = Make("EditorActivator", root).AddComponent<EditorConnector>();
+        EditorActivator activator = Make("EditorActivator", root).AddComponent<EditorActivator>();
         activator.connectionType = "12";
-        activator.value = new int[0];
-        activator.valueName = new string[0];
         EditorEmpty empty = Make("EditorEmpty", root).AddComponent<EditorEmpty>();
         empty.value = new[] { 0 };
         empty.valueName = new[] { "Crate" };
