@@ -171,4 +171,32 @@ public class LevelTests
         Assert.True(p[1].x - p[0].x > 5 && p[2].x - p[1].x < 2.5f);
         Assert.Contains("crates 2", Play(Map(Group(0, "5 1", "6 1", "7 1"), "1:0:4:7:50:1:60:1:-2:0:40:4"), "wait 5\nhold DownArrow 1\nwait 60"));
     }
+
+    [Fact]
+    public void CheckpointMetalQuestionMarkStarLevelCrackAndTrapdoorServeTheirStockMethods()
+    {
+        Play(Above(Group(6, "0 1")), "wait 60");
+        Assert.NotNull(GameObject.Find("Metal(Clone)"));
+        Assert.InRange(int.Parse(Regex.Match(Play(Above(Group(4, "0 1")), "wait 60"), @"coins (\d+)").Groups[1].Value), 3, 7);
+        Assert.Contains("coins 1", Play(Map(Group(13, "2 1")), "hold RightArrow 30"));
+        Vector2[] crack = Positions(Play(Above(Group(29, "0 1")), "wait 30\nprint\nwait 120\nprint"));
+        Assert.True(crack[0].y > 1 && crack[1].y == .5f);
+        Vector2[] trapdoor = Positions(Play(Map(Group(30, "0 2"), "0:0:0:4:50:1:60:1:-2:-5:40:4", 0, 0), "wait 30\nprint\nwait 90\nprint"));
+        Assert.True(trapdoor[0].y > 2 && trapdoor[1].y < 0);
+    }
+
+    [Fact]
+    public void SoundsReachAnAudioSourceOnlyWhenSoundIsOn()
+    {
+        string map = Map(Group(0, "3 1") + Group(9, "3 2"));
+        Play(map, "hold RightArrow 30\nhold X 1\nwait 1");
+        Assert.True(GameObject.Find("item").GetComponent<AudioSource>().isPlaying);
+        Assert.NotNull(GameObject.Find("explosion"));
+        Play(Above(Group(9, "0 1")), "wait 30");
+        Assert.NotNull(GameObject.Find("countdown"));
+        Silnik.sound = false;
+        Play(map, "hold RightArrow 30\nhold X 1\nwait 1");
+        Silnik.sound = true;
+        Assert.Null(GameObject.Find("item"));
+    }
 }
