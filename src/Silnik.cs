@@ -67,7 +67,6 @@ public static class Silnik {
 			Info.scenaPorzednia = Info.scena;
 
 		Info.scena = id;
-		Info.Lost = false;
 		Info.Pause = false;
 		Time.timeScale = 1;
 

@@ -46,6 +46,7 @@ public class RoomTests
         Assert.True(output.IndexOf("\nscene 3\n") < output.LastIndexOf("\nscene 2\n"));
         Assert.Equal("101000", Texts(output, "Statystyki").Last());
         Assert.Equal(("101000", 5, 1, 1), (PlayerPrefs.GetString("Kampania0"), PlayerPrefs.GetInt("Zycie"), PlayerPrefs.GetInt("Gwiazdka"), PlayerPrefs.GetInt("Mysz")));
+        Assert.False(Info.Lost);
     }
 
     [Fact]
