@@ -203,7 +203,8 @@ public static class Program
 
     static void State()
     {
-        string position = Controller.player as UnityEngine.Object ? ((Vector2)Controller.player.GetPosition()).ToString() : "-";
+        Player player = UnityEngine.Object.FindObjectOfType<Player>();
+        string position = player ? ((Vector2)player.GetPosition()).ToString() : "-";
         int crates = Info.map ? Info.map.CratesAmount() : 0;
         output.WriteLine("state scene " + Info.scena + " player " + position + " lives " + Info.state[0] + " coins " + Info.state[1]
             + " mice " + Mouse.number + " crates " + crates + " lost " + Info.Lost + " pause " + Info.Pause);

@@ -92,7 +92,7 @@ public static class RoomScene
     /// </summary>
     class StatsView : MonoBehaviour
     {
-        public new Camera camera;
+        public Camera camera;
         public Room room;
         public MeshRenderer[] markers;
         public Text text;
