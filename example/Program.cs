@@ -62,7 +62,7 @@ public static class Program
                 Find("MenuGlowne").SendMessage("Kampania");
                 break;
             case "menu":
-                if (args.Length > 1) MenuScene.server = args[1];
+                MenuScene.server = args.Length > 1 ? args[1] : null;
                 Silnik.ScenaLadowanie(1);
                 break;
             case "editor":
