@@ -48,11 +48,12 @@ public static class LevelScene
         controller.ui = ui;
         controller.pauseGameObject = Make("Pauza", null);
 
+        LandStock.Land land = Land(root);
         Stock stock = Make("Stock", null).AddComponent<Stock>();
-        Stocks(stock, controller, canvas);
+        Stocks(stock, controller, canvas, land);
 
         LandStock landStock = Make("LandStock", null).AddComponent<LandStock>();
-        landStock.land = new[] { Land(root) };
+        landStock.land = new[] { land };
 
         Mouse mouse = Make("Mouse", null).AddComponent<Mouse>();
         mouse.model = Model(mouse.gameObject, Vector3.one * .5f).gameObject;
@@ -106,7 +107,7 @@ public static class LevelScene
         general.layerDefault = 1;
     }
 
-    static void Stocks(Stock stock, Controller controller, Transform canvas)
+    static void Stocks(Stock stock, Controller controller, Transform canvas, LandStock.Land land)
     {
         stock.controller = controller;
         stock.crystalCameraObject = Make("KameraKrysztalow", root);
@@ -136,20 +137,16 @@ public static class LevelScene
         stock.audioLife = Clip("life");
         stock.audioTeleport = Clip("teleport");
         stock.audioBigRabbit = Clip("bigrabbit");
-        LandStock.Land land = Land(root);
         stock.skrzynki = land.array.Take(10).ToArray();
         stock.nitro = land.array[8];
         stock.znakZapytania = land.array[4];
     }
 
-    static LandStock.Land land;
-
     /// <summary>
-    /// Land 0's prefabs by game id (README's table), made once a scene.
+    /// Land 0's prefabs by game id (README's table).
     /// </summary>
     public static LandStock.Land Land(Transform prefabRoot)
     {
-        if (land != null && land.ground && land.ground.transform.parent == prefabRoot) return land;
         root = prefabRoot;
         int[] all = { 0, 1, 2, 3, 4 };
         GameObject[] array = new GameObject[33];
@@ -211,8 +208,7 @@ public static class LevelScene
         Model(array[32], Vector3.one, Vector3.forward * .5f);
         GameObject ground = Make("Ground", root);
         Model(ground, Vector3.one);
-        land = new LandStock.Land { array = array, ground = ground };
-        return land;
+        return new LandStock.Land { array = array, ground = ground };
     }
 
     public static GameObject[] Players(Transform prefabRoot)
