@@ -12,7 +12,7 @@ public static class EditorScene
     {
         Transform root = Make("Prefabs", null).transform;
         root.gameObject.SetActive(false);
-        LevelScene.Layers(Make("General", null).AddComponent<General>());
+        LevelScene.General();
 
         Camera camera = Make("Main Camera", null, new Vector3(0, 5, -10)).AddComponent<Camera>();
         camera.tag = "MainCamera";

@@ -15,13 +15,7 @@ public static class LevelScene
         for (int layer = 0; layer < 32; layer++)
             Physics2D.IgnoreLayerCollision(13, layer, layer != 11);
 
-        General general = Make("General", null).AddComponent<General>();
-        Layers(general);
-        general.audioAttack = Clip("attack");
-        general.audioJump = Clip("jump");
-        general.audioRepulse = Clip("repulse");
-        general.audioSlam = new[] { Clip("slam0"), Clip("slam1") };
-        general.audioSlide = Clip("slide");
+        General();
 
         Transform camera = Make("Main Camera", null, new Vector3(0, 6, -7.29f)).transform;
         camera.tag = "MainCamera";
@@ -97,14 +91,22 @@ public static class LevelScene
     }
 
     /// <summary>
-    /// Layers: 8 crates, 9 terrain, 10 player, 11 enemies, 12 pick-ups that nothing stands on.
+    /// The General object every scene holds. Layers: 8 crates, 9 terrain, 10 player, 11 enemies,
+    /// 12 pick-ups that nothing stands on.
     /// </summary>
-    public static void Layers(General general)
+    public static General General()
     {
+        General general = Make("General", null).AddComponent<General>();
         general.layerInteractive = 1 << 8 | 1 << 11 | 1 << 12;
         general.layerObstacle = 1 | 1 << 8 | 1 << 9 | 1 << 11;
         general.layerObstaclePlayer = 1 << 8 | 1 << 9 | 1 << 10 | 1 << 11;
         general.layerDefault = 1;
+        general.audioAttack = Clip("attack");
+        general.audioJump = Clip("jump");
+        general.audioRepulse = Clip("repulse");
+        general.audioSlam = new[] { Clip("slam0"), Clip("slam1") };
+        general.audioSlide = Clip("slide");
+        return general;
     }
 
     static void Stocks(Stock stock, Controller controller, Transform canvas, LandStock.Land land)

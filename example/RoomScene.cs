@@ -14,13 +14,7 @@ public static class RoomScene
         Transform root = LevelScene.Make("Prefabs", null).transform;
         root.gameObject.SetActive(false);
 
-        General general = LevelScene.Make("General", null).AddComponent<General>();
-        LevelScene.Layers(general);
-        general.audioAttack = LevelScene.Clip("attack");
-        general.audioJump = LevelScene.Clip("jump");
-        general.audioRepulse = LevelScene.Clip("repulse");
-        general.audioSlam = new[] { LevelScene.Clip("slam0"), LevelScene.Clip("slam1") };
-        general.audioSlide = LevelScene.Clip("slide");
+        LevelScene.General();
 
         Transform camera = LevelScene.Make("Main Camera", null, new Vector3(0, 3, -10)).transform;
         camera.tag = "MainCamera";
