@@ -44,7 +44,6 @@ public static class Program
         Host.RegisterScene(5, GridScene.Build);
         Host.SceneLoaded -= Loaded;
         Host.SceneLoaded += Loaded;
-        Info.Lost = Info.Pause = false;
         switch (args[0])
         {
             case "level":
