@@ -15,4 +15,12 @@ public class EditorEmpty : EditorNonstandard
 		base.Edit();
 		EditorUI.ui.CratesSelectorBegin();
 	}
+
+	/// <summary>
+	/// The crate is one the level can make: the selector's 0 to 9.
+	/// </summary>
+	public override void SetValue(int id, int value)
+	{
+		base.SetValue(id, Mathf.Min(value, 9));
+	}
 }

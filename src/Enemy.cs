@@ -36,7 +36,8 @@ public class Enemy : EditorBehaviour {
 		while(enabled){
 			model.Play(name);
 			Silnik.Audio(clip, transform, AudioType.special);
-			yield return new WaitForSeconds(model[name].length);
+			// Play doesn't rewind a clip that is still playing: the next round waits for its end.
+			yield return new WaitWhile(() => model.IsPlaying(name));
 		}
 	}
 }

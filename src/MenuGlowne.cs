@@ -72,8 +72,11 @@ public class MenuGlowne : MonoBehaviour {
 	public void Udostepnij(int slot){
 		if(blokada)
 			return;
+		// The slot's path only: Info.mapaId stays the downloaded map, the one Ocen rates.
+		int mapaId = Info.mapaId;
 		Silnik.SciezkaSrodek("Edytor");
 		Silnik.SciezkaOkreslenie(slot);
+		Info.mapaId = mapaId;
 		if(!File.Exists(Info.sciezkaGra)){
 			Komunikat("Empty slot");
 			return;
@@ -151,6 +154,7 @@ public class MenuGlowne : MonoBehaviour {
 		Info.online = true;
 		Info.kampania = false;
 		Info.edytor = false;
+		Info.achievement = new bool[2];
 		Info.state = new int[]{5, 0};
 		Silnik.ScenaLadowanie(3);
 	}

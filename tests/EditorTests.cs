@@ -46,10 +46,10 @@ public class EditorTests
     public void NonstandardFormsSelectorLinksAndMounting()
     {
         string output = Run.Script(Steps(Rails + ";tapui Objects2;tapui 19;tapworld 4 6;tapworld 4 3;tapworld 4 3;tapui Plus0;tapui Minus1;tapui FormEnd;"
-            + "tapui Crates;tapui 12;tapworld -3 2;tapworld -3 2;tapui 7;" + Link + ";tapui Save"), "editor", "1");
+            + "tapui Crates;tapui 12;tapworld -3 2;tapworld -3 2;tapui 7;tapui Plus0;tapui Plus0;tapui Plus0;" + Link + ";tapui Save"), "editor", "1");
         foreach (string text in new[] { "Elevator requires mounting", "Row0: Speed: 21", "Row1: Delay: 4", "Row0: Crate: 7", "already assigned to another one" })
             Assert.Contains(text, output);
-        Assert.Contains("\n11\t2\n-7\t1\n-6\t1\t2\n12\t3\n-3\t1\t0\n-4\t1\t0\n-3\t2\t7\n27\t1\n4\t3\t21:4:1:1:0:0\n*", Editor());
+        Assert.Contains("\n11\t2\n-7\t1\n-6\t1\t2\n12\t3\n-3\t1\t0\n-4\t1\t0\n-3\t2\t9\n27\t1\n4\t3\t21:4:1:1:0:0\n*", Editor());
     }
 
     [Fact]

@@ -113,8 +113,12 @@ public class LevelTests
     [Fact]
     public void BigRabbitAttacksInViewHurtsOnTouchAndLeavesABounce()
     {
+        Play(Map(Group(28, "3 1")), "wait 30");
+        Animation model = Object.FindObjectOfType<BigRabbit>().transform.GetChild(0).GetComponent<Animation>();
+        int off = 0; // a 1 s clip, back to back: off for one frame at the most
+        for (int frame = 0; frame < 150; frame++, Host.Frame())
+            Assert.True((off = model.IsPlaying("attack") ? 0 : off + 1) < 2, "attack off at frame " + frame);
         string touch = Play(Map(Group(28, "3 1")), "wait 30\nhold RightArrow 30");
-        Assert.True(Object.FindObjectOfType<BigRabbit>().transform.GetChild(0).GetComponent<Animation>().IsPlaying("attack"));
         Assert.Contains("lost True", Last(touch));
         Play(Above(Group(28, "0 1")), "wait 40\nhold RightArrow Space 1\nhold RightArrow 6\nwait 35");
         Assert.True(Object.FindObjectOfType<Bounce>().animation.IsPlaying("bounce"));

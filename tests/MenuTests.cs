@@ -47,16 +47,21 @@ public class MenuTests
             Directory.CreateDirectory(Path.Combine(data, "Edytor"));
             File.Copy(Sample, Path.Combine(data, "Edytor", "2.txt"));
             File.Copy(Sample, Path.Combine(data, "Edytor", "3.txt"));
+            Info.achievement = new[] { true, true, false, false, false, false }; // as the room leaves it
             string output = Run.Keep("type MenuGlowne.onlineAutorTekst Lis\ncall MenuGlowne.Autor\nwait 60\n"
                 + "type MenuGlowne.onlineNazwaTekst Gory\ncall MenuGlowne.Udostepnij 2\nwait 60\ntype MenuGlowne.onlineNazwaTekst Las\ncall MenuGlowne.Udostepnij 3\nwait 60\n"
-                + "call MenuGlowne.Szukaj\nwait 60\ncall MenuGlowne.Pobierz 0\nwait 10\ncall Controller.Quit\nwait 2\ncall MenuGlowne.Ocen 4\nwait 60", "menu", url);
+                + "call MenuGlowne.Szukaj\nwait 60\ncall MenuGlowne.Pobierz 0\nwait 10", "menu", url);
             Assert.Equal(1, PlayerPrefs.GetInt("AutorId"));
             Assert.Contains("Map shared, id 2", output);
             Assert.Contains("text Mapa0: Las - Lis   views: 0   rating: 0", output);
             Assert.Contains("scene 3\n", output.Substring(output.IndexOf("Mapa0")));
-            Assert.True(Info.online);
+            Assert.True(Info.online && Object.FindObjectOfType<Initializer>().crystal);
             Assert.Equal(File.ReadAllText(Sample), File.ReadAllText(Path.Combine(data, "Online", "2.txt")));
-            Assert.EndsWith("text Komunikat: Rating: 4", output.Substring(0, output.IndexOf("state")).Trim());
+            // Back in the menu, a share leaves the downloaded map the one rated.
+            output = Run.Keep("call MenuGlowne.Udostepnij 3\nwait 60\ncall MenuGlowne.Ocen 4\nwait 60\n"
+                + "type MenuGlowne.onlineNazwaTekst Las\ncall MenuGlowne.Szukaj\nwait 60", "menu", url);
+            Assert.Contains("text Komunikat: Rating: 4", output);
+            Assert.Contains("text Mapa0: Las - Lis   views: 1   rating: 4", output);
             // Gory came first, was not downloaded nor rated: ascending it leads in every order, descending Las does (no order: as shared).
             for (int order = 0; order < 5; order++)
                 foreach (bool desc in new[] { false, true })

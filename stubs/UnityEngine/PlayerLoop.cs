@@ -122,7 +122,7 @@ namespace UnityEngine
 				c.wait = null;
 				if (y is IEnumerator ie) { c.stack.Push(ie); continue; }
 				if (y is Coroutine co) { if (co.done) continue; c.wait = co; co.waiters.Add(c); return; }
-				if (y is WaitForSeconds s) { c.waitUntil = Time.time + s.seconds; c.wait = s; return; }
+				if (y is WaitForSeconds s) { c.waitUntil = Time.timeAsDouble + s.seconds; c.wait = s; return; }
 				if (y is WaitForEndOfFrame) { c.eof = true; return; }
 				return;
 			}
@@ -137,7 +137,7 @@ namespace UnityEngine
 				if (!endOfFrame)
 				{
 					if (c.waitFrame >= Host.frameCount) continue;
-					if (c.wait is WaitForSeconds && Time.time < c.waitUntil) continue;
+					if (c.wait is WaitForSeconds && Time.timeAsDouble < c.waitUntil) continue;
 				}
 				Step(c);
 			}
@@ -228,7 +228,7 @@ namespace UnityEngine
 		internal bool done, eof;
 		internal object wait;
 		internal int waitFrame;
-		internal float waitUntil;
+		internal double waitUntil;
 	}
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
