@@ -205,7 +205,10 @@ public static class Program
         Player player = UnityEngine.Object.FindObjectOfType<Player>();
         string position = player ? ((Vector2)player.GetPosition()).ToString() : "-";
         int crates = Info.map ? Info.map.CratesAmount() : 0;
+        AudioSource music = UnityEngine.Object.FindObjectsOfType<AudioSource>().FirstOrDefault(source => source.name == "Muzyka");
+        Light light = UnityEngine.Object.FindObjectOfType<Light>();
         output.WriteLine("state scene " + Info.scena + " player " + position + " lives " + Info.state[0] + " coins " + Info.state[1]
-            + " mice " + Mouse.number + " crates " + crates + " lost " + Info.Lost + " pause " + Info.Pause);
+            + " mice " + Mouse.number + " crates " + crates + " lost " + Info.Lost + " pause " + Info.Pause
+            + " music " + (music && music.isPlaying ? music.clip.name + (music.mute ? " muted" : "") : "-") + " shadows " + (light ? light.shadows.ToString() : "-"));
     }
 }

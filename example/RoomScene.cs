@@ -41,6 +41,7 @@ public static class RoomScene
         room.camera = camera;
         room.fox = fox.GetComponent<Fox>();
         room.light = LevelScene.Make("Swiatlo", null).AddComponent<Light>();
+        room.light.shadows = LightShadows.Soft;
         room.positionsParent = positions;
         room.originalMaterial = new Material { name = "Oryginalny" };
         room.blackMaterial = new Material { name = "Czarny" };

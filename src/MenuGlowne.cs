@@ -32,6 +32,9 @@ public class MenuGlowne : MonoBehaviour {
 		// A new player starts the campaign with 5 lives.
 		if(!PlayerPrefs.HasKey("Zycie"))
 			PlayerPrefs.SetInt("Zycie", 5);
+		// The options kept beside the steering (Opcje1): sound on and shadows off until switched.
+		Silnik.sound = PlayerPrefs.GetInt("Opcje2", 1) == 1;
+		Info.shadows = PlayerPrefs.GetInt("Opcje3") == 1;
 		Silnik.Music(MusicType.Menu);
 	}
 
@@ -62,6 +65,17 @@ public class MenuGlowne : MonoBehaviour {
 
 	public void Sterowanie(int typ){
 		PlayerPrefs.SetInt("Opcje1", typ);
+	}
+
+	public void Dzwiek(){
+		Silnik.sound = !Silnik.sound;
+		PlayerPrefs.SetInt("Opcje2", Silnik.sound.ToInt());
+		Silnik.Music(MusicType.Menu);
+	}
+
+	public void Cienie(){
+		Info.shadows = !Info.shadows;
+		PlayerPrefs.SetInt("Opcje3", Info.shadows.ToInt());
 	}
 
 	public void Autor(){

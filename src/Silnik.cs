@@ -46,12 +46,12 @@ public static class Silnik {
 		}
 
 		AudioClip clip = Resources.Load<AudioClip>("Music/" + type);
+		muzyka.mute = !sound;
 
 		if(muzyka.clip == clip && muzyka.isPlaying)
 			return;
 
 		muzyka.clip = clip;
-		muzyka.mute = !sound;
 		muzyka.Play();
 	}
 

@@ -35,6 +35,24 @@ public class MenuTests
     }
 
     [Fact]
+    public void SoundAndShadowsSwitchAtOnceAndComeBackOnTheNextStart()
+    {
+        Run.Script("call MenuGlowne.Sterowanie 2\ncall MenuGlowne.Dzwiek\ncall MenuGlowne.Cienie\nwait 1", "menu");
+        Silnik.sound = true; // the next start reads both back
+        Info.shadows = false;
+        Run.Keep("call MenuGlowne.Kampania\nwait 2", "menu");
+        Assert.Equal(LightShadows.Soft, Object.FindObjectOfType<Room>().light.shadows);
+        AudioSource music = GameObject.Find("Muzyka").GetComponent<AudioSource>();
+        Assert.True(music.mute);
+        Run.Keep("hold RightArrow 30\nhold X 1\nwait 2", "level", Sample);
+        Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), source => System.Enum.IsDefined(typeof(AudioType), source.name));
+        Run.Keep("call MenuGlowne.Dzwiek\nwait 1", "menu");
+        Assert.True(music.isPlaying && music.clip.name == "Menu" && !music.mute);
+        Run.Keep("call MenuGlowne.Cienie\ncall MenuGlowne.Kampania\nwait 2", "menu");
+        Assert.Equal(LightShadows.None, Object.FindObjectOfType<Room>().light.shadows);
+    }
+
+    [Fact]
     public void AuthorShareListDownloadPlayAndRateAgainstTheServer()
     {
         string url = Url(), data = Run.Data(), dll = "stubs/MapServer/bin/Debug/net10.0/MapServer.dll";
