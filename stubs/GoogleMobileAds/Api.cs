@@ -3,11 +3,7 @@ using System;
 
 namespace GoogleMobileAds.Api {
 	public static class MobileAds {
-		public static string appId;
-
-		public static void Initialize(string appId){
-			MobileAds.appId = appId;
-		}
+		public static void Initialize(string appId){}
 	}
 
 	public class AdRequest {
@@ -25,7 +21,6 @@ namespace GoogleMobileAds.Api {
 	}
 
 	public class AdFailedToLoadEventArgs : EventArgs {
-		public string Message { get; set; }
 	}
 
 	public class CustomNativeEventArgs : EventArgs {
@@ -35,12 +30,9 @@ namespace GoogleMobileAds.Api {
 		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
 
-		public readonly string adUnitId;
 		bool loaded, destroyed;
 
-		public InterstitialAd(string adUnitId){
-			this.adUnitId = adUnitId;
-		}
+		public InterstitialAd(string adUnitId){}
 
 		public void LoadAd(AdRequest request){
 			loaded = !destroyed && request != null;

@@ -61,7 +61,6 @@ namespace UnityEngine
 		Material materialField;
 		public bool enabled { get { return enabledField; } set { enabledField = value; } }
 		public Material material { get { return materialField ?? (materialField = new Material()); } set { materialField = value; } }
-		public Material sharedMaterial { get { return materialField; } set { materialField = value; } }
 		public Bounds bounds
 		{
 			get
@@ -86,7 +85,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1f;
 		public LightShadows shadows = LightShadows.None;
 	}
 
@@ -177,7 +175,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public bool loop, mute;
 		[NonSerialized] bool playing;
 		[NonSerialized] float startedAt, oneShotsEnd = -1f;
@@ -192,7 +189,6 @@ namespace UnityEngine
 		}
 		public void Play() { playing = true; startedAt = Time.unscaledTime; }
 		public void Stop() { playing = false; oneShotsEnd = -1f; }
-		public void PlayOneShot(AudioClip clip) { if (clip != null) oneShotsEnd = Math.Max(oneShotsEnd, Time.unscaledTime + clip.length); }
 	}
 
 	public class AudioListener : Behaviour

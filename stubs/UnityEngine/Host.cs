@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -52,7 +51,6 @@ namespace UnityEngine
 			building = true;
 			try { build(); }
 			finally { building = false; }
-			SceneManager.active = index;
 			PlayerLoop.AwakeAll();
 			SceneLoaded?.Invoke(index);
 		}
@@ -84,7 +82,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
@@ -106,7 +103,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-		static HashSet<KeyCode> previous = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static HashSet<KeyCode> previous = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		static Touch[] current = new Touch[0];
 
 		public static void SetKey(KeyCode key, bool isHeld) { if (isHeld) held.Add(key); else held.Remove(key); }
@@ -114,16 +111,13 @@ namespace UnityEngine
 		internal static void Advance()
 		{
 			down = new HashSet<KeyCode>(held); down.ExceptWith(previous);
-			up = new HashSet<KeyCode>(previous); up.ExceptWith(held);
 			previous = new HashSet<KeyCode>(held);
 		}
 
 		public static bool GetKey(KeyCode key) { return previous.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static int touchCount { get { return current.Length; } }
 		public static Touch GetTouch(int index) { return current[index]; }
-		public static Touch[] touches { get { return (Touch[])current.Clone(); } }
 	}
 
 	public static class Screen
@@ -225,31 +219,19 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Values().TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Values().TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values().TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return Values().ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values().Remove(key)) Save(); }
-		public static void DeleteAll() { Values().Clear(); Save(); }
 	}
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public int buildIndex { get; internal set; }
-	}
-
 	public static class SceneManager
 	{
-		internal static int active = -1;
 		public static void LoadScene(int sceneBuildIndex) { Host.pendingScene = sceneBuildIndex; }
-		public static Scene GetActiveScene() { return new Scene { buildIndex = active }; }
 	}
 }

@@ -28,8 +28,6 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, 0, default(Vector3), default(Quaternion)); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, 1, default(Vector3), default(Quaternion)); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{ return (T)Clone(original, parent, worldPositionStays ? 2 : 1, default(Vector3), default(Quaternion)); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, 3, position, rotation); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, 3, position, rotation); }
 
@@ -318,7 +316,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) { PlayerLoop.invokes.Add(new PlayerLoop.Invocation { owner = this, method = methodName, due = Time.time + time }); }
 		public void CancelInvoke() { PlayerLoop.invokes.RemoveAll(i => i.owner == (object)this); }
 		public void CancelInvoke(string methodName) { PlayerLoop.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return PlayerLoop.invokes.Exists(i => i.owner == (object)this && i.method == methodName); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -69,7 +69,6 @@ namespace UnityEngine
 		public Vector2 point { get; set; }
 		public Vector2 normal { get; set; }
 		public float distance { get; set; }
-		public float fraction { get; set; }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
@@ -123,10 +122,6 @@ namespace UnityEngine
 		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{ return RaycastAll(origin, direction, maxDistance, layerMask).Length > 0; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{ return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{ return Raycast(ray.origin, ray.direction, maxDistance, layerMask); }
 
 		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers)
 		{
@@ -224,8 +219,7 @@ namespace UnityEngine
 				}
 				hits.Add(new RaycastHit2D
 				{
-					collider = c, distance = enter, point = point, normal = normal,
-					fraction = float.IsInfinity(distance) || distance == 0f ? 0f : enter / distance
+					collider = c, distance = enter, point = point, normal = normal
 				});
 			}
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));

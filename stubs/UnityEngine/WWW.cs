@@ -15,16 +15,14 @@ namespace UnityEngine
 	}
 
 	// Starts the request at once on a background task; isDone turns true when the answer (or the failure) is in.
-	public class WWW : CustomYieldInstruction
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		volatile bool done;
-		string textField = "", errorField;
-		public readonly string url;
+		string textField = "";
 
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			var content = new FormUrlEncodedContent(form.fields);
 			Run(() => client.PostAsync(url, content));
 		}
@@ -38,17 +36,14 @@ namespace UnityEngine
 					using (var response = await send())
 					{
 						textField = Encoding.UTF8.GetString(await response.Content.ReadAsByteArrayAsync());
-						if (!response.IsSuccessStatusCode) errorField = (int)response.StatusCode + " " + response.ReasonPhrase;
 					}
 				}
-				catch (Exception e) { textField = ""; errorField = e.Message; }
+				catch (Exception) { textField = ""; }
 				finally { done = true; }
 			});
 		}
 
 		public bool isDone { get { return done; } }
 		public string text { get { return done ? textField : ""; } }
-		public string error { get { return done ? errorField : null; } }
-		public override bool keepWaiting { get { return !done; } }
 	}
 }
