@@ -50,7 +50,7 @@ public static class EditorScene
         ui.connection = Hint(editor.transform, "Connection", "Tap Empty crates to link or unlink them");
         ui.pointPosition = Hint(editor.transform, "PointPosition", "Tap the grid to set the point");
         ui.communique = Hint(editor.transform, "Communique", "").GetComponent<Text>();
-        foreach (GameObject panel in new[] { ui.center, ui.settings, ui.form, ui.cratesSelector }) panel.SetActive(false);
+        foreach (GameObject panel in new[] { ui.center, ui.settings, ui.form, ui.variableRow, ui.cratesSelector }) panel.SetActive(false);
 
         EditorController controller = Make("EditorController", null).AddComponent<EditorController>();
         controller.layerUI = 1 << 5;

@@ -65,11 +65,10 @@ public static class Program
                 Silnik.ScenaLadowanie(1);
                 break;
             case "editor":
-                Silnik.SciezkaSrodek("Edytor");
-                Silnik.SciezkaOkreslenie(int.Parse(args[1]));
-                Info.edytor = true;
-                Info.kampania = false;
-                Silnik.ScenaLadowanie(4);
+                // Entered from the main menu, as a player does.
+                Silnik.ScenaLadowanie(1);
+                Step();
+                Find("MenuGlowne").SendMessage("Edytor", int.Parse(args[1]));
                 break;
             case "grid":
                 GridScene.mapa = args.Length > 1 && args[1] == "mapa";
@@ -128,6 +127,13 @@ public static class Program
                 Component owner = Find(field[0]);
                 Text text = (Text)owner.GetType().GetField(field[1]).GetValue(owner);
                 text.text = string.Join(" ", word.Skip(2));
+                break;
+            case "until":
+                // Frames until the field reads the value, such as a server's answer (MenuGlowne.blokada False); the object may go with its scene.
+                string[] watched = word[1].Split('.');
+                Component source = Find(watched[0]);
+                FieldInfo flag = source.GetType().GetField(watched[1]);
+                for (int frame = 0; frame < 36000 && Convert.ToString(flag.GetValue(source), CultureInfo.InvariantCulture) != word[2]; frame++) Step();
                 break;
             case "print":
                 State();

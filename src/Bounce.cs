@@ -8,8 +8,7 @@ public class Bounce : MonoBehaviour, IInteraction {
 	public new Animation animation;
 
 	public bool Action(int id, bool player){
-		if(animation)
-			animation.Play("bounce");
+		animation.Play("bounce");
 		return false;
 	}
 

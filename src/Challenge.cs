@@ -330,7 +330,7 @@ public class FearOfHeights : AchievementChallenge{
 	}
 
 	public override void Jump(){
-		// Every jump counts, the double one too; one more than allowed loses the run.
+		// Every jump counts, the double one too; one more than allowed loses the achievement (the level goes on).
 		if(++jumps > maxJumps)
 			this.lost = true;
 	}
@@ -387,7 +387,7 @@ public class WhoTurnedOutTheLights : AchievementChallenge{
 	GameObject firefly;
 
 	public WhoTurnedOutTheLights(string info, int[] value, Initializer initializer) : base(info, value){
-		// The firefly shines for value[1] seconds; after that the run is lost.
+		// The firefly shines for value[1] seconds; then it goes out and the achievement is lost (the level goes on).
 		this.time = value[1];
 		initializer.light.color = Color.black;
 

@@ -31,10 +31,6 @@ public class EditorUI : MonoBehaviour
     const int maxRows = 3;
     public static EditorUI ui;
 
-    void Awake()
-    {
-        variableRow.SetActive(false);
-    }
     /// <summary>
     /// Keeps the rows in step with the values, which the crate selector also changes.
     /// </summary>
@@ -141,10 +137,6 @@ public class EditorUI : MonoBehaviour
     /// </summary>
     void Change(int id, int step)
     {
-        if (id >= rows.Count)
-        {
-            return;
-        }
         EditorController.controller.nonstandard.SetValue(id, Mathf.Max(0, values[id] + step));
         Refresh();
     }

@@ -39,7 +39,6 @@ public class Initializer : MonoBehaviour {
 		Info.map = map;
 		Info.mouse = mouse;
 		Info.Lost = false;
-		Info.Freeze = false;
 
 		Info.general.Load(Info.sciezkaGra, new General.GameMap(this, landStock, map));
 

@@ -95,16 +95,8 @@ public class MenuGlowne : MonoBehaviour {
 			Komunikat("Empty slot");
 			return;
 		}
-		if(!PlayerPrefs.HasKey("AutorId")){
-			Komunikat("Set the author first");
-			return;
-		}
 		if(onlineNazwaTekst.text != string.Empty)
 			PlayerPrefs.SetString("Nazwa" + slot, onlineNazwaTekst.text);
-		if(PlayerPrefs.GetString("Nazwa" + slot) == string.Empty){
-			Komunikat("Type the map's name");
-			return;
-		}
 		mysql.Udostepnianie(slot, File.ReadAllText(Info.sciezkaGra));
 	}
 
@@ -137,12 +129,7 @@ public class MenuGlowne : MonoBehaviour {
 
 	//Odpowiedzi serwera (MySql.SendMessage)
 	public void SqlAutor(string tekst){
-		int id;
-		if(!int.TryParse(tekst.Trim(), out id)){
-			Komunikat("Error");
-			return;
-		}
-		PlayerPrefs.SetInt("AutorId", id);
+		PlayerPrefs.SetInt("AutorId", int.Parse(tekst));
 		Komunikat("Author saved");
 	}
 

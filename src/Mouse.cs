@@ -45,7 +45,6 @@ public class Mouse : MonoBehaviour {
 	}
 
 	private void Refresh(){
-		if(model)
-			model.SetActive(number > 0 && !disabled);
+		model.SetActive(number > 0 && !disabled);
 	}
 }

@@ -41,7 +41,7 @@ public class MyPhysics : MonoBehaviour {
 			return;
 
 		foreach(RaycastHit2D hit in hits)
-			if(alwaysCollide || (Controller.player != null && hit.collider == Controller.player.GetBoxCollider())){
+			if(alwaysCollide || hit.collider == Controller.player.GetBoxCollider()){
 				collision.Collision(this);
 				return;
 			}

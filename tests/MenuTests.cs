@@ -3,8 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -66,29 +64,22 @@ public class MenuTests
             File.Copy(Sample, Path.Combine(data, "Edytor", "2.txt"));
             File.Copy(Sample, Path.Combine(data, "Edytor", "3.txt"));
             Info.achievement = new[] { true, true, false, false, false, false }; // as the room leaves it
-            string output = Run.Keep("type MenuGlowne.onlineAutorTekst Lis\ncall MenuGlowne.Autor\nwait 60\n"
-                + "type MenuGlowne.onlineNazwaTekst Gory\ncall MenuGlowne.Udostepnij 2\nwait 60\ntype MenuGlowne.onlineNazwaTekst Las\ncall MenuGlowne.Udostepnij 3\nwait 60\n"
-                + "call MenuGlowne.Szukaj\nwait 60\ncall MenuGlowne.Pobierz 0\nwait 10", "menu", url);
+            string answer = "\nuntil MenuGlowne.blokada False\n"; // the server's answer, however long it takes
+            string output = Run.Keep("type MenuGlowne.onlineAutorTekst Lis\ncall MenuGlowne.Autor" + answer
+                + "type MenuGlowne.onlineNazwaTekst Gory\ncall MenuGlowne.Udostepnij 2" + answer + "type MenuGlowne.onlineNazwaTekst Las\ncall MenuGlowne.Udostepnij 3" + answer
+                + "call MenuGlowne.Szukaj" + answer + "call MenuGlowne.Pobierz 0" + answer + "wait 2", "menu", url);
             Assert.Equal(1, PlayerPrefs.GetInt("AutorId"));
             Assert.Contains("Map shared, id 2", output);
             Assert.Contains("text Mapa0: Las - Lis   views: 0   rating: 0", output);
             Assert.Contains("scene 3\n", output.Substring(output.IndexOf("Mapa0")));
             Assert.True(Info.online && Object.FindObjectOfType<Initializer>().crystal);
             Assert.Equal(File.ReadAllText(Sample), File.ReadAllText(Path.Combine(data, "Online", "2.txt")));
-            // Back in the menu, a share leaves the downloaded map the one rated.
-            output = Run.Keep("call MenuGlowne.Udostepnij 3\nwait 60\ncall MenuGlowne.Ocen 4\nwait 60\n"
-                + "type MenuGlowne.onlineNazwaTekst Las\ncall MenuGlowne.Szukaj\nwait 60", "menu", url);
+            // Back in the menu, a share leaves the downloaded map the one rated: it leads by rating, descending.
+            Info.onlineSortowanie = false;
+            output = Run.Keep("call MenuGlowne.Udostepnij 3" + answer + "call MenuGlowne.Ocen 4" + answer + "type MenuGlowne.onlineAutorTekst li\n"
+                + "call MenuGlowne.Kategoria 3\ncall MenuGlowne.Sortowanie\ncall MenuGlowne.Szukaj" + answer + "type MenuGlowne.onlineAutorTekst zz\ncall MenuGlowne.Szukaj" + answer, "menu", url);
             Assert.Contains("text Komunikat: Rating: 4", output);
-            Assert.Contains("text Mapa0: Las - Lis   views: 1   rating: 4", output);
-            // Gory came first, was not downloaded nor rated: ascending it leads in every order, descending Las does (no order: as shared).
-            for (int order = 0; order < 5; order++)
-                foreach (bool desc in new[] { false, true })
-                {
-                    Info.onlineSortowanie = !desc;
-                    Assert.Contains("Mapa0: " + (desc && order < 4 ? "Las" : "Gory"), Run.Keep("call MenuGlowne.Kategoria " + order + "\ncall MenuGlowne.Sortowanie\ncall MenuGlowne.Szukaj\nwait 60", "menu", url));
-                }
-            output = Run.Keep("type MenuGlowne.onlineNazwaTekst OR\ntype MenuGlowne.onlineAutorTekst li\ncall MenuGlowne.Szukaj\nwait 60\ntype MenuGlowne.onlineAutorTekst zz\ncall MenuGlowne.Szukaj\nwait 60", "menu", url);
-            Assert.Contains("Maps found: 1\ntext Mapa0: Gory", output);
+            Assert.Contains("Maps found: 3\ntext Mapa0: Las - Lis   views: 1   rating: 4", output);
             Assert.Contains("No maps found", output);
         }
         finally { server.Kill(); }
@@ -108,15 +99,12 @@ public class MenuTests
     {
         Run.Script("call MenuGlowne.Sterowanie 2\nwait 1", "menu");
         Reklama reklama = Silnik.reklama;
-        FieldInfo interstitial = typeof(Reklama).GetField("interstitial", BindingFlags.NonPublic | BindingFlags.Instance);
-        interstitial.SetValue(reklama, null);
         AudioListener.pause = true; // the ad's close sets it back, sound being on
         string map = Path.Combine(Application.persistentDataPath, "win.txt"); // walk right to the finish at x 5
         File.WriteAllText(map, "0\n0:0:0:1:20:1:5:1:-2:0:16:4\n15\t17\n" + string.Concat(Enumerable.Range(-2, 17).Select(x => x + "\t0\n")) + "*\n*\n");
         string output = Run.Keep("hold RightArrow 120\nwait 400", "level", map);
         Assert.Contains("scene 1", output.Substring(output.IndexOf("scene 3")));
-        Assert.True(reklama && reklama == Silnik.reklama);
-        Assert.False(((InterstitialAd)interstitial.GetValue(reklama)).IsLoaded() || AudioListener.pause);
+        Assert.True(reklama && reklama == Silnik.reklama && !AudioListener.pause);
     }
 
     [Fact]

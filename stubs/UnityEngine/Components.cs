@@ -177,18 +177,18 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop, mute;
 		[NonSerialized] bool playing;
-		[NonSerialized] float startedAt, oneShotsEnd = -1f;
-		// Playing from Play until Stop or the clip's end (a looping clip until Stop), or while a one-shot lasts.
+		[NonSerialized] float startedAt;
+		// Playing from Play until Stop or the clip's end (a looping clip until Stop).
 		public bool isPlaying
 		{
 			get
 			{
 				float now = Time.unscaledTime;
-				return (playing && (loop || (clip != null && now <= startedAt + clip.length))) || now <= oneShotsEnd;
+				return playing && (loop || (clip != null && now <= startedAt + clip.length));
 			}
 		}
 		public void Play() { playing = true; startedAt = Time.unscaledTime; }
-		public void Stop() { playing = false; oneShotsEnd = -1f; }
+		public void Stop() { playing = false; }
 	}
 
 	public class AudioListener : Behaviour

@@ -188,7 +188,6 @@ namespace UnityEngine
 					if (p.Length != 3) continue;
 					string key = Unescape(p[0]), v = Unescape(p[2]);
 					if (p[1] == "i") values[key] = int.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
-					else if (p[1] == "f") values[key] = float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
 					else values[key] = v;
 				}
 			return values;
@@ -199,8 +198,8 @@ namespace UnityEngine
 			var sb = new StringBuilder();
 			foreach (var kv in Values())
 			{
-				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string v = kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture);
+				string type = kv.Value is int ? "i" : "s";
+				string v = Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture);
 				sb.Append(Escape(kv.Key)).Append('\t').Append(type).Append('\t').Append(Escape(v)).Append('\n');
 			}
 			File.WriteAllText(FilePath, sb.ToString(), new UTF8Encoding(false));

@@ -55,7 +55,7 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : null;
 		}
 
-		// mode 0: original's world pose, 1: parent keeping local pose, 2: parent keeping world pose, 3: given position/rotation
+		// mode 0: original's world pose, 1: parent keeping local pose, 3: given position/rotation
 		static Object Clone(Object original, Transform parent, int mode, Vector3 position, Quaternion rotation)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -77,7 +77,7 @@ namespace UnityEngine
 				root.name = src.name + "(Clone)";
 				Transform t = root.transform, st = src.transform;
 				t.SetParent(parent, false);
-				if (mode == 0 || mode == 2) { t.position = st.position; t.rotation = st.rotation; }
+				if (mode == 0) { t.position = st.position; t.rotation = st.rotation; }
 				else if (mode == 3) { t.position = position; t.rotation = rotation; }
 			}
 			finally { PlayerLoop.suspendAwake--; }
