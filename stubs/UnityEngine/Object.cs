@@ -32,7 +32,7 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, 3, position, rotation); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { if (obj != null) PlayerLoop.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
+		public static void Destroy(Object obj, float t) { if (obj != null) PlayerLoop.destroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.timeAsDouble + t)); }
 		public static void DestroyImmediate(Object obj) { PlayerLoop.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -313,7 +313,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, started;
 		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine); }
 		public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this); }
-		public void Invoke(string methodName, float time) { PlayerLoop.invokes.Add(new PlayerLoop.Invocation { owner = this, method = methodName, due = Time.time + time }); }
+		public void Invoke(string methodName, float time) { PlayerLoop.invokes.Add(new PlayerLoop.Invocation { owner = this, method = methodName, due = Time.timeAsDouble + time }); }
 		public void CancelInvoke() { PlayerLoop.invokes.RemoveAll(i => i.owner == (object)this); }
 		public void CancelInvoke(string methodName) { PlayerLoop.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
 	}

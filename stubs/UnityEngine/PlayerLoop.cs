@@ -9,11 +9,11 @@ namespace UnityEngine
 	internal static class PlayerLoop
 	{
 		internal static readonly List<Component> components = new List<Component>();
-		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+		internal static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static int suspendAwake;
-		internal class Invocation { public MonoBehaviour owner; public string method; public float due; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public double due; }
 
 		internal static bool AwakeAllowed { get { return !Host.building && suspendAwake == 0; } }
 
@@ -166,7 +166,7 @@ namespace UnityEngine
 		{
 			foreach (var i in invokes.ToArray())
 			{
-				if (i.due > Time.time || !invokes.Contains(i)) continue;
+				if (i.due > Time.timeAsDouble || !invokes.Contains(i)) continue;
 				if (i.owner.destroyed) { invokes.Remove(i); continue; }
 				invokes.Remove(i);
 				Call(i.owner, i.method, false, null);
@@ -176,7 +176,7 @@ namespace UnityEngine
 		internal static void RunDestroyQueue()
 		{
 			foreach (var kv in destroyQueue.ToArray())
-				if (kv.Value <= Time.time) { destroyQueue.Remove(kv); DestroyNow(kv.Key); }
+				if (kv.Value <= Time.timeAsDouble) { destroyQueue.Remove(kv); DestroyNow(kv.Key); }
 		}
 
 		internal static void DestroyNow(Object obj)
