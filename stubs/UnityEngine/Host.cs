@@ -66,9 +66,8 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1f;
 		public static float deltaTime { get; private set; } = 1f / 60f;
-		public static float time { get { return (float)timeAsDouble; } }
 		// Kept in double, as Unity keeps its clock: a wait lasts as many frames however long the game has run.
-		public static double timeAsDouble { get; private set; }
+		internal static double timeAsDouble { get; private set; }
 		internal static float unscaledTime { get; private set; }
 		internal static void Advance()
 		{
