@@ -215,6 +215,6 @@ public static class Program
         Light light = UnityEngine.Object.FindObjectOfType<Light>();
         output.WriteLine("state scene " + Info.scena + " player " + position + " lives " + Info.state[0] + " coins " + Info.state[1]
             + " mice " + Mouse.number + " crates " + crates + " lost " + Info.Lost + " pause " + Info.Pause
-            + " music " + (music && music.isPlaying ? music.clip.name + (music.mute ? " muted" : "") : "-") + " shadows " + (light ? light.shadows.ToString() : "-"));
+            + " music " + (music && music.isPlaying ? music.clip.name + (music.mute ? " muted" : "") + (AudioListener.pause ? " paused" : "") : "-") + " shadows " + (light ? light.shadows.ToString() : "-"));
     }
 }

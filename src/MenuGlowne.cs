@@ -71,6 +71,7 @@ public class MenuGlowne : MonoBehaviour {
 		Silnik.sound = !Silnik.sound;
 		PlayerPrefs.SetInt("Opcje2", Silnik.sound.ToInt());
 		Silnik.Music(MusicType.Menu);
+		AudioListener.pause = !Silnik.sound;
 	}
 
 	public void Cienie(){

@@ -30,6 +30,8 @@ public class Room : MonoBehaviour, IController
     void Start()
     {
         Info.kampania = true;
+        // A won level leaves Lost set, which would block the fox here.
+        Info.Lost = false;
 
         if(Info.scenaPorzednia == 3)
         {

@@ -67,8 +67,6 @@ public static class Silnik {
 			Info.scenaPorzednia = Info.scena;
 
 		Info.scena = id;
-		// A won or lost level leaves Lost set, which would block the player in the next scene.
-		Info.Lost = false;
 		Info.Pause = false;
 		Time.timeScale = 1;
 

@@ -151,9 +151,13 @@ public class LevelTests
     [Fact]
     public void WinShowsTheEarnedCrystalsAndReturnsToThePreviousScene()
     {
-        string output = Play(Map("", "0:0:0:1:2:1:4:1:-2:0:40:4"), "hold RightArrow 40\nwait 400");
+        // The floor ends past the finish: the fox walks off it during the win screen.
+        string output = Play(Map(Group(3, "1 1"), "0:0:0:1:2:1:4:1:-2:0:40:4", gapFrom: 6, gapTo: 40), "hold X 1\nwait 5\nhold RightArrow 80\nwait 400");
         Assert.Contains("scene 1", output);
         Assert.True(Info.achievement[0] && Info.achievement[1]);
+        Assert.Equal(1, Mouse.number);
+        Run.Keep("wait 1", "room");
+        Assert.False(Info.Lost); // left by the win, it would freeze the room's fox at its first slam
     }
 
     [Fact]

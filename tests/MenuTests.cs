@@ -44,8 +44,9 @@ public class MenuTests
         Assert.True(music.mute);
         Run.Keep("hold RightArrow 30\nhold X 1\nwait 2", "level", Sample);
         Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), source => System.Enum.IsDefined(typeof(AudioType), source.name));
+        AudioListener.pause = true; // as an ad that closed with sound off leaves it
         Run.Keep("call MenuGlowne.Dzwiek\nwait 1", "menu");
-        Assert.True(music.isPlaying && music.clip.name == "Menu" && !music.mute);
+        Assert.True(music.isPlaying && music.clip.name == "Menu" && !music.mute && !AudioListener.pause);
         Run.Keep("call MenuGlowne.Cienie\ncall MenuGlowne.Kampania\nwait 2", "menu");
         Assert.Equal(LightShadows.None, Object.FindObjectOfType<Room>().light.shadows);
     }
