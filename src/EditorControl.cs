@@ -27,13 +27,14 @@ public class EditorControl : MonoBehaviour
     static Vector3 lastCameraPosition;
     void Start()
     {
-        // Screen aspect ratios, used to scale viewport deltas so a drag moves the camera evenly on
-        // both axes.
+        // Viewport deltas are fractions of the width and of the height; both are scaled to the
+        // height, so a drag moves the camera evenly on both axes.
         propX = (float)Screen.width / (float)Screen.height;
-        propY = (float)Screen.height / (float)Screen.width;
+        propY = 1;
         if (lastCameraPosition != Vector3.zero)
         {
             cameraTransform.position = lastCameraPosition;
+            CameraPosition(Vector3.zero);
         }
     }
     void Update()

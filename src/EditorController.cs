@@ -388,7 +388,7 @@ public class EditorController : MonoBehaviour
 
 	public void TryDeleteField(Vector2 point)
 	{
-		Collider2D collider = Physics2D.OverlapPoint(point, (int)Info.general.layerObstacle);
+		Collider collider = GetObjectAtPoint(point, 229376 | 262144);
 		if (collider)
 			DeleteField(collider.gameObject);
 	}
@@ -665,7 +665,7 @@ public class EditorController : MonoBehaviour
 					break;
 			}
 
-			if (name != null)
+			if (name == collider.name)
 			{
 				if ((int.Parse(name) - int.Parse(names[0])) == 0)
 				{

@@ -35,7 +35,7 @@ public class Room : MonoBehaviour, IController
 
         if(Info.scenaPorzednia == 3)
         {
-            PlayerPrefs.SetString("Kampania" + Info.mapaId, Main.ToString(Info.achievement));
+            PlayerPrefs.SetString("Kampania" + (MapId() + Info.mapaId), Main.ToString(Info.achievement));
             fox.SetPosition(positionsParent.GetChild(Info.mapaId).position);
 
             if(Info.challengeType % 2 == 0)

@@ -62,7 +62,7 @@ public class Virtual : MonoBehaviour, ISteering
                 dotykZakonczono.Add(i);
             }
             //Odbieramy pozycje z początku
-            Vector2 roznica = touchPosition - dotykPoczatek[i];
+            Vector2 roznica = (Vector2)touchPosition - dotykPoczatek[i];
             bool prawa = false;
             //Czy dotyk znajdował się na prawej
             if (dotykPoczatek[i].x > 0)

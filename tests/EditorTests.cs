@@ -74,7 +74,7 @@ public class EditorTests
         Assert.Matches("scene 4\nstate scene 4[^\n]*\n$", output);
         Vector3 view = Camera.main.transform.position;
         Assert.Equal(-3.56, view.x, 0.01);
-        Assert.Equal(7, view.y, 0.01);
+        Assert.Equal(8.56, view.y, 0.01);
         output = Run.Keep(Steps("tapui Crates;tapui 0;tapworld 3 3;tapui Exit"), "editor", "1");
         Assert.Contains("scene 1\n", output.Substring(output.IndexOf("scene 4")));
         Assert.EndsWith("0\t1\n3\t3\n*\n", Editor());

@@ -50,6 +50,16 @@ public class RoomTests
     }
 
     [Fact]
+    public void Story_WinInTheSecondLand_SavedUnderThatLandsMap()
+    {
+        System.Action<int> land = scene => { if (scene == 2) Object.FindObjectOfType<Room>().landId = 1; };
+        Host.SceneLoaded += land;
+        try { Room(Enter(0) + "wait 30\nhold RightArrow 40\nhold Space 1\nwait 60\nhold RightArrow 190\nwait 400"); }
+        finally { Host.SceneLoaded -= land; }
+        Assert.Equal(("101000", false), (PlayerPrefs.GetString("Kampania5"), PlayerPrefs.HasKey("Kampania0")));
+    }
+
+    [Fact]
     public void Time_CountsDownOnScreen_AtZeroTheRunIsLost()
     {
         string level = Enter(0) + "call Room.LoadMap 1\n";
