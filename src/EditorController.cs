@@ -340,14 +340,15 @@ public class EditorController : MonoBehaviour
         }
 
         // A childless prefab is wrapped in a new empty parent, so the returned root always has
-        // children.
+        // children; its own collider and editor behaviour are still read from the copy.
+        GameObject instance = gameObject;
         if (gameObject.transform.childCount == 0)
         {
             gameObject.transform.SetParent(new GameObject().transform);
             gameObject = gameObject.transform.parent.gameObject;
         }
 
-        BoxCollider2D boxCollider = gameObject.GetComponent<BoxCollider2D>();
+        BoxCollider2D boxCollider = instance.GetComponent<BoxCollider2D>();
         if (boxCollider && boxCollider.enabled)
         {
             Bounds boundsTar = boxCollider.bounds;
@@ -372,7 +373,7 @@ public class EditorController : MonoBehaviour
         boxColider.size = bounds.size;
         collider = boxColider;
 
-		EditorBehaviour editorComponent = gameObject.GetComponent<EditorBehaviour>();
+		EditorBehaviour editorComponent = instance.GetComponent<EditorBehaviour>();
 		if (editorComponent)
 			editorComponent.DisableInEditor();		
 
