@@ -38,10 +38,13 @@ public class RoomTests
         Assert.Equal((1, 0), (Info.mapaId, Info.challengeType));
     }
 
+    // Map 0's story walked through: the teacher, the skull, the diamond and the flag.
+    const string StoryWin = "hold RightArrow 20\nwait 20\nhold X 1\nwait 30\nhold RightArrow 40\nhold Space 1\nwait 60\nhold RightArrow 190\nwait 400";
+
     [Fact]
     public void Story_TeacherSkullDiamond_WinSavesInTheRoom()
     {
-        string output = Room(Enter(0) + "wait 30\nhold RightArrow 40\nhold Space 1\nwait 60\nhold RightArrow 190\nwait 400");
+        string output = Room(StoryWin);
         Assert.Equal(new[] { "Arrows walk, Space jumps, X attacks", "Take the diamond, then the flag" }, Texts(output, "KwestiaTekst"));
         Assert.True(output.IndexOf("\nscene 3\n") < output.LastIndexOf("\nscene 2\n"));
         Assert.Equal("101000", Texts(output, "Statystyki").Last());
@@ -54,7 +57,7 @@ public class RoomTests
     {
         System.Action<int> land = scene => { if (scene == 2) Object.FindObjectOfType<Room>().landId = 1; };
         Host.SceneLoaded += land;
-        try { Room(Enter(0) + "wait 30\nhold RightArrow 40\nhold Space 1\nwait 60\nhold RightArrow 190\nwait 400"); }
+        try { Room(StoryWin); }
         finally { Host.SceneLoaded -= land; }
         Assert.Equal(("101000", false), (PlayerPrefs.GetString("Kampania5"), PlayerPrefs.HasKey("Kampania0")));
     }
