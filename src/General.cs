@@ -259,23 +259,23 @@ public class General : MonoBehaviour {
 					case 2:
 
 						AchievementChallenge achievement = null;
-						int[] array2 = content[4].ToIntArray(':');
+						int[] achievementValue = content[4].ToIntArray(':');
 
-						switch(array2[0]){
+						switch(achievementValue[0]){
 						case 0:
-							achievement = new ItIsRainingCrates(content[4], array2);
+							achievement = new ItIsRainingCrates(content[4], achievementValue);
 							break;
 						case 1:
-							achievement = new Pacifist(content[4], array2);
+							achievement = new Pacifist(content[4], achievementValue);
 							break;
 						case 2:
-							achievement = new FearOfHeights(content[4], array2);
+							achievement = new FearOfHeights(content[4], achievementValue);
 							break;
 						case 3:
-							achievement = new BloodyMoon(content[4], array2);
+							achievement = new BloodyMoon(content[4], achievementValue);
 							break;
 						case 4:
-							achievement = new WhoTurnedOutTheLights(content[4], array2, this.initializer);
+							achievement = new WhoTurnedOutTheLights(content[4], achievementValue, this.initializer);
 							break;
 						}
 

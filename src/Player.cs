@@ -307,19 +307,19 @@ public class Player : MonoBehaviour, IControl, IPlayer
 
         foreach(RaycastHit2D hit in hits)
         {
-            bool true1;
+            bool naskok;
 
             if(hit.transform.tag != "Enemy")
             {
-                true1 = gravitySum != 0;
+                naskok = gravitySum != 0;
             }
             else
             {
-                true1 = gravitySum < 0;
+                naskok = gravitySum < 0;
             }
             if(Info.IsInteractive(hit))
             {
-                if(Interaction(hit.transform, true1.ToInt() * 2))
+                if(Interaction(hit.transform, naskok.ToInt() * 2))
                 {
                     if(gravitySum < 0 && !skok)
                     {
@@ -419,19 +419,19 @@ public class Player : MonoBehaviour, IControl, IPlayer
             return;
         }
 
-        string nazwa1 = "stand";
+        string nazwa = "stand";
         if(crouch)
         {
-            nazwa1 = "crouch";
+            nazwa = "crouch";
         }
         else if(move)
         {
-            nazwa1 = "walk";
+            nazwa = "walk";
         }
 
-        if(!animation[nazwa1].enabled)
+        if(!animation[nazwa].enabled)
         {
-            AnimationPlay(nazwa1);
+            AnimationPlay(nazwa);
         }
     }
 

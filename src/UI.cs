@@ -74,13 +74,13 @@ public class UI : MonoBehaviour {
     }
 
     public void PokazStatus() {
-        int bniakalo = 0;
+        int id = 0;
         foreach (Transform ikona in statusIkona)
         {
-            int idAkcji = ++statusAkcjaId[bniakalo];
+            int idAkcji = ++statusAkcjaId[id];
             ikona.localScale = Vector3.one;
             Vector2 pozycja = StatusIkonaWysokoscPoczatek(ikona);
-            StartCoroutine(StatusIkonaZmianaWysokosc(bniakalo++, idAkcji, pozycja, ikona));
+            StartCoroutine(StatusIkonaZmianaWysokosc(id++, idAkcji, pozycja, ikona));
         }
     }
 

@@ -9,7 +9,7 @@ public class Virtual : MonoBehaviour, ISteering
 {
     public IControl control;
     public Transform pad;
-    private bool istnieje, aStare, bStare;
+    private bool istnieje, skokStary, slamStary;
     private Vector3 pozycjaDotyk;
     private List<Vector2> dotykPoczatek = new List<Vector2>();
     private List<int> dotykZakonczono = new List<int>();
@@ -130,13 +130,13 @@ public class Virtual : MonoBehaviour, ISteering
             pad.parent.gameObject.SetActive(istnieje);
         }
         //Actions of all movements
-        if (slam == true && bStare == false) control.Slam();
+        if (slam == true && slamStary == false) control.Slam();
         control.Move(pozycja);
-        if (jump == true && aStare == false) control.Jump();
+        if (jump == true && skokStary == false) control.Jump();
         control.Crouch(slam, false);
         if (attack == true) control.Attack();
-        aStare = jump;
-        bStare = slam;
+        skokStary = jump;
+        slamStary = slam;
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ public class VirtualArrows : MonoBehaviour, ISteering
 {
     public IControl control;
     public GameObject arrows;
-    private bool aStare, bStare;
+    private bool skokStary, slamStary;
 
     public void Begin(IControl control)
     {
@@ -52,12 +52,12 @@ public class VirtualArrows : MonoBehaviour, ISteering
                 slam = true;
             }
         }
-        if (slam == true && bStare == false) control.Slam();
+        if (slam == true && slamStary == false) control.Slam();
         control.Move(pozycja);
-        if (skok == true && aStare == false) control.Jump();
+        if (skok == true && skokStary == false) control.Jump();
         control.Crouch(slam, false);
         if (attack == true) control.Attack();
-        aStare = skok;
-        bStare = slam;
+        skokStary = skok;
+        slamStary = slam;
     }
 }
