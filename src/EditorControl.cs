@@ -29,7 +29,7 @@ public class EditorControl : MonoBehaviour
     {
         // Viewport deltas are fractions of the width and of the height; both are scaled to the
         // height, so a drag moves the camera evenly on both axes.
-        propX = (float)Screen.width / (float)Screen.height;
+        propX = (float)Screen.width / Screen.height;
         propY = 1;
         if (lastCameraPosition != Vector3.zero)
         {
@@ -107,7 +107,7 @@ public class EditorControl : MonoBehaviour
                 {
                     if (controller.IsConnecting() && controller.IsConnectionTypesMatches(hittedTransform))
                     {
-                        controller.ConnectObject(hittedTransform.transform);
+                        controller.ConnectObject(hittedTransform);
                         return;
                     }
                     EditorNonstandard nonstandardObject = hittedTransform.GetComponent<EditorNonstandard>();
@@ -249,17 +249,17 @@ public class EditorControl : MonoBehaviour
         {
             // Buttons with non-numeric names call the method of that name on this object, such as
             // Bin or Save; numeric names are item indices.
-            if (!int.TryParse(hit.transform.name, out int ucked))
+            if (!int.TryParse(hit.transform.name, out int id))
             {
                 SendMessage(hit.transform.name);
                 return true;
             }
             if (controller.IsChoosingCrate())
             {
-                controller.ChooseCrate(hit.transform, ucked);
+                controller.ChooseCrate(hit.transform, id);
                 return true;
             }
-            controller.ChooseField(ucked);
+            controller.ChooseField(id);
         }
         return true;
     }

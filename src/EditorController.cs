@@ -264,15 +264,15 @@ public class EditorController : MonoBehaviour
     /// </summary>
     public GameObject CreateField(Transform parent, Field field)
     {
-        GameObject x = Instantiate(readyField);
-        x.transform.SetParent(parent);
-        x.name = field.id + string.Empty;
-        x.SetActive(true);
+        GameObject newObject = Instantiate(readyField);
+        newObject.transform.SetParent(parent);
+        newObject.name = field.id + string.Empty;
+        newObject.SetActive(true);
 
         if (additionalComponent)
-            additionalComponent.AddNonstandard(x);
+            additionalComponent.AddNonstandard(newObject);
 
-		return x;
+		return newObject;
 
 	}
 
@@ -783,10 +783,10 @@ public class EditorController : MonoBehaviour
 	public bool IsPlaceEmpty()
 	{        
 		readyField.transform.position = previewField.position;
-		readyField.gameObject.SetActive(true);
+		readyField.SetActive(true);
         Bounds bounds = collider.bounds;        
         
-        readyField.gameObject.SetActive(false);                
+        readyField.SetActive(false);                
 
         Collider[] colliders = Physics.OverlapBox(bounds.center, bounds.size * 0.35f, Quaternion.identity, categoryLayer);
 		        

@@ -16,7 +16,7 @@ public class EditorInitializer : MonoBehaviour
         EditorUI.ui = controller.ui;
         EditorController.controller = controller;
 
-        Transform parent = controller.ui.parentIcon.GetChild(0), panelIcon = parent.GetChild(0).transform;
+        Transform parent = controller.ui.parentIcon.GetChild(0), panelIcon = parent.GetChild(0);
         GameObject pattern = panelIcon.gameObject;
         int ilGlobalIkon = 0;
 
@@ -26,7 +26,7 @@ public class EditorInitializer : MonoBehaviour
             int[] ikonaSkladanie = IkonaRozmieszczenie(ilIkon);
             // Centres the grid: the x offset is half the columns minus 0.5, and the y offset is
             // half the rows plus 0.5.
-            float[] odsuniecie = new float[] { (float)ikonaSkladanie[0] * 0.5f - 0.5f, (float)ikonaSkladanie[1] * 0.5f + 0.5f };
+            float[] odsuniecie = new float[] { ikonaSkladanie[0] * 0.5f - 0.5f, ikonaSkladanie[1] * 0.5f + 0.5f };
             parent = controller.ui.parentIcon.GetChild(parentId);
             int wierszIkon = 0, kolumna = 0, iloscIkon = 0;
             for (int id = 0; id < ilIkon; id++)
@@ -39,14 +39,13 @@ public class EditorInitializer : MonoBehaviour
                 }
                 // Icons step 1.5 units apart. The name is the global fieldAll index that
                 // ChooseField receives.
-                Vector2 pos = new Vector2((float)kolumna - odsuniecie[0], ikonaSkladanie[1] - wierszIkon - odsuniecie[1]) * 1.5f;
+                Vector2 pos = new Vector2(kolumna - odsuniecie[0], ikonaSkladanie[1] - wierszIkon - odsuniecie[1]) * 1.5f;
                 Transform temp = Main.CanvasChildNew(parent, Instantiate(pattern), pos);
                 temp.GetComponent<Image>().sprite = f.icon;
                 temp.name = (ilGlobalIkon++).ToString();
 
-                int wart = 1;
-                iloscIkon += wart;
-                kolumna += wart;
+                iloscIkon++;
+                kolumna++;
             }
         }
         Destroy(pattern);
@@ -67,11 +66,11 @@ public class EditorInitializer : MonoBehaviour
     {
         int[] granice = new int[] { 11, 6 };
         int[] ilosci = new int[2];
-        int thiss = 0;
+        int wymiar = 0;
         while (ilosci[0] * ilosci[1] < ilosc)
         {
-            ilosci[thiss] = Mathf.Clamp(ilosci[thiss] + 1, 0, granice[thiss]);
-            thiss = (thiss + 1) % 2;
+            ilosci[wymiar] = Mathf.Clamp(ilosci[wymiar] + 1, 0, granice[wymiar]);
+            wymiar = (wymiar + 1) % 2;
         }
         return ilosci;
     }

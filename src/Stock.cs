@@ -167,7 +167,7 @@ public class Stock : MonoBehaviour {
         Silnik.Audio(audioExplosion, skrzynka, AudioType.explosion);
         // Overlaps are collected before interaction is forced to 1, so the mode at the moment of
         // the blast is only kept in the backup.
-        Collider2D[] inne = Physics2D.OverlapCircleAll(pozycjaArg, zasieg, (int)Info.general.layerInteractive);
+        Collider2D[] inne = Physics2D.OverlapCircleAll(pozycjaArg, zasieg, Info.general.layerInteractive);
         Info.interaction = 1;
         Collider2D naSiebie = skrzynka.GetComponent<Collider2D>();
         // The exploding crate is excluded so it does not trigger its own Action again.
@@ -267,14 +267,14 @@ public class Stock : MonoBehaviour {
         animacja.transform.parent = null;
         animacja.Play("death");
         GameObject wrog = new GameObject();
-        Transform xd = wrog.transform;
+        Transform wrogTransform = wrog.transform;
         // The new collider sits 1.25 units to the side of the model and is 1.5 by 1 units in size.
-        xd.position = animacja.transform.position + new Vector3(1.25f, 0f);
+        wrogTransform.position = animacja.transform.position + new Vector3(1.25f, 0f);
         BoxCollider2D kolizja = wrog.AddComponent<BoxCollider2D>();
         kolizja.size = new Vector2(1.5f, 1f);
         wrog.AddComponent<Bounce>().animation = animacja;
         wrog.layer = 8;
-        animacja.transform.parent = xd;
+        animacja.transform.parent = wrogTransform;
         Info.map.AddToRoll(wrog);
     }
 
@@ -330,8 +330,7 @@ public class Stock : MonoBehaviour {
 
     //zwraca na siebie obecny obiekt
     private GameObject CreateObject(GameObject gameObject, Transform parent) {
-        GameObject obiekt = Instantiate(gameObject, parent.position, Quaternion.identity);
-        return obiekt;
+        return Instantiate(gameObject, parent.position, Quaternion.identity);
     }
     private void CreateTemporaryObject(GameObject gameObject, Transform parent) {
         Info.map.AddToRoll(CreateObject(gameObject, parent));
@@ -342,7 +341,7 @@ public class Stock : MonoBehaviour {
         // Looks one unit above the broken crate for an interactive object that should start
         // falling.
         pozycja += Vector2.up;
-        Collider2D hit = Physics2D.OverlapPoint(pozycja, (int)Info.general.layerInteractive);
+        Collider2D hit = Physics2D.OverlapPoint(pozycja, Info.general.layerInteractive);
         if (!hit) yield break;
         // Objects that already have MyPhysics are skipped, so no physics is added twice.
         if (hit.transform.GetComponent<MyPhysics>()) yield break;
