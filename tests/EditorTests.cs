@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The editor's jobs (issue 5), run as users do: `editor 1` and taps. Steps are separated by ';' and
+/// The editor's jobs, run as users do: `editor 1` and taps. Steps are separated by ';' and
 /// 10 frames apart (EditorControl takes a new tap 10 frames after the last one). World taps and saved files
 /// do not depend on the view, which Try keeps for the app's life.
 /// </summary>

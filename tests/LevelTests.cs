@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The level scene (issue 3): `level FILE` with keyboard steering unless a test says otherwise.
+/// The level scene: `level FILE` with keyboard steering unless a test says otherwise.
 /// </summary>
 public class LevelTests
 {

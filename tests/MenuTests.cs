@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The main menu, online maps, the ad, music and the tile grid (issue 6): `menu [SERVER]`, `grid [mapa]`.
+/// The main menu, online maps, the ad, music and the tile grid: `menu [SERVER]`, `grid [mapa]`.
 /// </summary>
 public class MenuTests
 {

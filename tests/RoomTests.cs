@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The campaign (issue 4): the room (scene 2), its five maps and their challenges, on the keyboard.
+/// The campaign: the room (scene 2), its five maps and their challenges, on the keyboard.
 /// The fox starts at x -3; entrance N is at -1 + 2.5 N, 20 + 25 N frames of walking away.
 /// </summary>
 public class RoomTests
