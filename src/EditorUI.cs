@@ -32,7 +32,7 @@ public class EditorUI : MonoBehaviour
     public static EditorUI ui;
 
     /// <summary>
-    /// Keeps the rows in step with the values, which the crate selector also changes.
+    /// Keeps the rows in step with the values, which the buttons and the crate selector change.
     /// </summary>
     void LateUpdate()
     {
@@ -123,7 +123,6 @@ public class EditorUI : MonoBehaviour
             row.gameObject.SetActive(true);
             rows.Add(row.GetComponent<Text>());
         }
-        Refresh();
     }
     void Refresh()
     {
@@ -138,7 +137,6 @@ public class EditorUI : MonoBehaviour
     void Change(int id, int step)
     {
         EditorController.controller.nonstandard.SetValue(id, Mathf.Max(0, values[id] + step));
-        Refresh();
     }
     public void Minus0()
     {
