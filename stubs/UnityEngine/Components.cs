@@ -93,7 +93,6 @@ namespace UnityEngine
 		bool playing;
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
 	}
 
 	public class AnimationClip : Object
@@ -113,7 +112,6 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		public AnimationClip clip;
 		// Clips by name, in the order added (copied when the object is cloned).
 		List<AnimationClip> clips = new List<AnimationClip>();
 		List<string> names = new List<string>();
@@ -133,16 +131,9 @@ namespace UnityEngine
 			int i = names.IndexOf(newName);
 			if (i >= 0) { clips[i] = clip; if (states != null && i < states.Count) states[i].clip = clip; }
 			else { clips.Add(clip); names.Add(newName); }
-			if (this.clip == null) this.clip = clip;
 		}
 		public AnimationState this[string name] { get { foreach (var s in States()) if (s.name == name) return s; return null; } }
 
-		public bool Play()
-		{
-			if (clip == null) return false;
-			foreach (var s in States()) if (s.clip == clip) return Play(s.name);
-			return false;
-		}
 		// As Unity: the others stop; a state already playing is not rewound.
 		public bool Play(string animation)
 		{
@@ -153,9 +144,7 @@ namespace UnityEngine
 			return true;
 		}
 		public void Stop() { foreach (var s in States()) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
 		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
-		public bool isPlaying { get { foreach (var s in States()) if (s.enabled) return true; return false; } }
 
 		internal static void AdvanceAll()
 		{

@@ -135,7 +135,7 @@ namespace UnityEngine
 			get
 			{
 				if (dataPathField == null)
-					dataPathField = Path.GetFullPath(Environment.GetEnvironmentVariable("FOX_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "data"));
+					dataPathField = Path.Combine(dataPath, "data");
 				Directory.CreateDirectory(dataPathField);
 				return dataPathField;
 			}

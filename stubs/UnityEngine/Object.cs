@@ -183,10 +183,6 @@ namespace UnityEngine
 			transformField = new Transform();
 			Attach(transformField);
 		}
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (var t in components) AddComponent(t);
-		}
 
 		public Transform transform { get { return transformField; } }
 		public GameObject gameObject { get { return this; } }
@@ -271,15 +267,7 @@ namespace UnityEngine
 		{
 			foreach (var g in all.ToArray())
 			{
-				if (g.destroyed || !g.activeInHierarchy) continue;
-				if (!name.Contains("/")) { if (g.name == name) return g; continue; }
-				if (g.transform.parentTransform != null) continue;
-				string path = name.TrimStart('/');
-				int i = path.IndexOf('/');
-				if (i < 0) { if (g.name == path) return g; continue; }
-				if (g.name != path.Substring(0, i)) continue;
-				Transform f = g.transform.Find(path.Substring(i + 1));
-				if (f != null && f.gameObject.activeInHierarchy) return f.gameObject;
+				if (!g.destroyed && g.activeInHierarchy && g.name == name) return g;
 			}
 			return null;
 		}

@@ -134,7 +134,6 @@ namespace UnityEngine
 			}
 			return list.ToArray();
 		}
-		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) { return OverlapBox(center, halfExtents, Quaternion.identity); }
 	}
 
 	public static class Physics2D

@@ -103,7 +103,6 @@ namespace UnityEngine
 			if (c.done) return;
 			c.done = true;
 			coroutines.Remove(c);
-			foreach (var w in c.waiters.ToArray()) if (!w.done && w.wait == c) { w.wait = null; Step(w); }
 		}
 
 		static void Step(Coroutine c)
@@ -121,7 +120,6 @@ namespace UnityEngine
 				c.eof = false;
 				c.wait = null;
 				if (y is IEnumerator ie) { c.stack.Push(ie); continue; }
-				if (y is Coroutine co) { if (co.done) continue; c.wait = co; co.waiters.Add(c); return; }
 				if (y is WaitForSeconds s) { c.waitUntil = Time.timeAsDouble + s.seconds; c.wait = s; return; }
 				if (y is WaitForEndOfFrame) { c.eof = true; return; }
 				return;
@@ -132,7 +130,7 @@ namespace UnityEngine
 		{
 			foreach (var c in coroutines.ToArray())
 			{
-				if (c.done || c.eof != endOfFrame || c.wait is Coroutine) continue;
+				if (c.done || c.eof != endOfFrame) continue;
 				if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { Finish(c); continue; }
 				if (!endOfFrame)
 				{
@@ -224,7 +222,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal readonly List<Coroutine> waiters = new List<Coroutine>();
 		internal bool done, eof;
 		internal object wait;
 		internal int waitFrame;

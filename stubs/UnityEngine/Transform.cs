@@ -88,19 +88,6 @@ namespace UnityEngine
 			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
 		}
 
-		public Transform Find(string n)
-		{
-			Transform t = this;
-			foreach (string part in n.Split('/'))
-			{
-				Transform found = null;
-				foreach (var c in t.children) if (c.name == part) { found = c; break; }
-				if (found == null) return null;
-				t = found;
-			}
-			return t;
-		}
-
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 }
